@@ -1,0 +1,9 @@
+/// <summary>
+/// Decides what happens when a new tween targets an already-tweened property.
+/// </summary>
+public enum GoDuplicatePropertyRuleType
+{
+	None,
+	RemoveRunningProperty,
+	DontAddCurrentProperty
+}

@@ -108,7 +108,7 @@ public class GameManager : MonoBehaviour
                 if (!logged)
                 {
                     logged = true;
-                    EventLogger.instance.LogEvent(new LevelCompletedLogEvent(goal, boxScore, m_boxGoal.boxGoal, m_boxGoal.numBoxes));
+                    EventLogger.instance.LogEvent(new LevelCompletedLogEvent(goal, boxScore, m_boxGoal.numBoxes, m_boxGoal.boxGoal));
                 }
                 Events.instance.Raise(new GameCompletedEvent(goal, boxScore, bonusScore));
             }

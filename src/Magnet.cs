@@ -138,6 +138,12 @@ public class Magnet : BaseGameObject
        activate(speed);
     }
     
+    // Invoke calls only parameterless methods; a delayed activation pulls whatever the speed.
+    void activate()
+    {
+        activate(float.MaxValue);
+    }
+
     public void activate(float velocity)
     {
         if(velocity > 1 && !used)

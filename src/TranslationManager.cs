@@ -385,6 +385,6 @@ public class TranslationManager : MonoBehaviour {
         // Waits for the fade image's alpha to reach exactly 1, which is expected to be driven by
         // the animator; an alpha that never reaches 1 exactly would stall here forever.
         yield return new WaitUntil(() => black.color.a == 1);
-        SceneManager.LoadScene("MainMenu");
+        UnityEngine.SceneManagement.SceneManager.LoadScene("MainMenu");
     }
 }

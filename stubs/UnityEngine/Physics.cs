@@ -1,0 +1,229 @@
+// Stand-in for the Unity engine (UnityEngine.dll), which can't run here: plain 2D physics. Bodies
+// fall and fly; colliders are taken as axis-aligned boxes; overlaps send Unity's messages and are
+// then pushed apart, inelastic and without friction.
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public enum ForceMode2D { Force, Impulse }
+
+    public class PhysicsMaterial2D : Object { }
+
+    public sealed class Rigidbody2D : Component
+    {
+        internal Vector2 m_force;
+
+        public Vector2 velocity;
+        public float gravityScale = 1f;
+        public float mass = 1f;
+        public bool isKinematic;
+
+        public void AddForce(Vector2 force, ForceMode2D mode)
+        {
+            if (mode == ForceMode2D.Impulse) velocity += force / mass;
+            else m_force += force;
+        }
+
+        public bool IsSleeping() { return velocity.magnitude < 0.01f; }
+
+        internal bool dynamic { get { return !isKinematic && !m_destroyed; } }
+    }
+
+    public abstract class Collider2D : Behaviour
+    {
+        public bool isTrigger;
+        public PhysicsMaterial2D sharedMaterial;
+
+        public Rigidbody2D attachedRigidbody { get { return GetComponent<Rigidbody2D>(); } }
+
+        /// <summary>The collider's half size in local units, before the object's scale.</summary>
+        internal abstract Vector2 LocalHalfSize { get; }
+
+        internal Vector2 Center { get { return transform.position; } }
+
+        internal Vector2 HalfSize
+        {
+            get
+            {
+                Vector3 s = transform.lossyScale;
+                Vector2 h = LocalHalfSize;
+                return new Vector2(h.x * Math.Abs(s.x), h.y * Math.Abs(s.y));
+            }
+        }
+
+        internal Vector2 SpriteSize
+        {
+            get
+            {
+                SpriteRenderer sr = GetComponent<SpriteRenderer>();
+                return sr != null && sr.sprite != null ? sr.sprite.WorldSize : Vector2.zero;
+            }
+        }
+    }
+
+    public sealed class BoxCollider2D : Collider2D
+    {
+        public Vector2 size = Vector2.one;
+
+        internal override void OnAdded()
+        {
+            if (SpriteSize != Vector2.zero) size = SpriteSize;
+        }
+
+        internal override Vector2 LocalHalfSize { get { return size / 2f; } }
+    }
+
+    public sealed class CircleCollider2D : Collider2D
+    {
+        public float radius = 0.5f;
+
+        internal override void OnAdded()
+        {
+            Vector2 s = SpriteSize;
+            if (s != Vector2.zero) radius = Math.Max(s.x, s.y) / 2f;
+        }
+
+        internal override Vector2 LocalHalfSize { get { return new Vector2(radius, radius); } }
+    }
+
+    public sealed class PolygonCollider2D : Collider2D
+    {
+        public Vector2[] points = new Vector2[0];
+
+        internal override Vector2 LocalHalfSize
+        {
+            get
+            {
+                Vector2 h = Vector2.zero;
+                foreach (Vector2 p in points) h = new Vector2(Math.Max(h.x, Math.Abs(p.x)), Math.Max(h.y, Math.Abs(p.y)));
+                return h;
+            }
+        }
+
+        internal override void OnCopied(Func<object, object> remap) { points = (Vector2[])points.Clone(); }
+    }
+
+    public struct ContactPoint2D
+    {
+        public Vector2 point;
+        public Vector2 normal;
+    }
+
+    /// <summary>What one collider of a pair is told about the other.</summary>
+    public class Collision2D
+    {
+        public Collider2D collider;
+        public Transform transform;
+        public GameObject gameObject;
+        public Rigidbody2D rigidbody;
+        public Vector2 relativeVelocity;
+        public ContactPoint2D[] contacts;
+    }
+
+    public static class Physics2D
+    {
+        public static Vector2 gravity = new Vector2(0f, -9.81f);
+
+        static HashSet<KeyValuePair<Collider2D, Collider2D>> s_touching = new HashSet<KeyValuePair<Collider2D, Collider2D>>();
+
+        static List<T> Live<T>() where T : Component
+        {
+            List<T> found = new List<T>();
+            foreach (GameObject go in Engine.s_objects)
+                if (go.activeInHierarchy)
+                    foreach (Component c in go.m_components)
+                        if (c is T && !c.m_destroyed && (!(c is Behaviour) || ((Behaviour)c).enabled)) found.Add((T)c);
+            return found;
+        }
+
+        public static Collider2D[] OverlapCircleAll(Vector2 point, float radius)
+        {
+            return Live<Collider2D>().FindAll(c =>
+            {
+                Vector2 d = point - c.Center, h = c.HalfSize;
+                Vector2 outside = new Vector2(Math.Max(Math.Abs(d.x) - h.x, 0f), Math.Max(Math.Abs(d.y) - h.y, 0f));
+                return outside.magnitude <= radius;
+            }).ToArray();
+        }
+
+        internal static void Reset() { s_touching.Clear(); }
+
+        internal static void Step(float dt)
+        {
+            foreach (Rigidbody2D body in Live<Rigidbody2D>())
+            {
+                if (!body.isKinematic) body.velocity += (gravity * body.gravityScale + body.m_force / body.mass) * dt;
+                body.m_force = Vector2.zero;
+                body.transform.position += (Vector3)(body.velocity * dt);
+            }
+
+            List<Collider2D> colliders = Live<Collider2D>();
+            HashSet<KeyValuePair<Collider2D, Collider2D>> touching = new HashSet<KeyValuePair<Collider2D, Collider2D>>();
+            for (int i = 0; i < colliders.Count; i++)
+                for (int j = i + 1; j < colliders.Count; j++)
+                {
+                    Collider2D a = colliders[i], b = colliders[j];
+                    Rigidbody2D bodyA = a.attachedRigidbody, bodyB = b.attachedRigidbody;
+                    if (a.gameObject == b.gameObject || (bodyA == null && bodyB == null)) continue;
+                    if (!a.enabled || !b.enabled || !a.gameObject.activeInHierarchy || !b.gameObject.activeInHierarchy) continue;
+                    Vector2 d = a.Center - b.Center, reach = a.HalfSize + b.HalfSize;
+                    float overlapX = reach.x - Math.Abs(d.x), overlapY = reach.y - Math.Abs(d.y);
+                    if (overlapX <= 0f || overlapY <= 0f) continue;
+
+                    KeyValuePair<Collider2D, Collider2D> pair = new KeyValuePair<Collider2D, Collider2D>(a, b);
+                    bool first = !s_touching.Contains(pair);
+                    touching.Add(pair);
+                    if (a.isTrigger || b.isTrigger)
+                    {
+                        if (!first) continue;
+                        Engine.SendToObject(a.gameObject, "OnTriggerEnter2D", b);
+                        Engine.SendToObject(b.gameObject, "OnTriggerEnter2D", a);
+                        continue;
+                    }
+
+                    // The normal points from b toward a: the way a is pushed out.
+                    Vector2 normal = overlapX < overlapY ? new Vector2(d.x < 0f ? -1f : 1f, 0f) : new Vector2(0f, d.y < 0f ? -1f : 1f);
+                    float depth = Math.Min(overlapX, overlapY);
+                    Vector2 velocityA = bodyA != null ? bodyA.velocity : Vector2.zero, velocityB = bodyB != null ? bodyB.velocity : Vector2.zero;
+                    Vector2 point = (Clamp(b.Center, a) + Clamp(a.Center, b)) / 2f;
+                    string message = first ? "OnCollisionEnter2D" : "OnCollisionStay2D";
+                    Engine.SendToObject(a.gameObject, message, Report(b, velocityA - velocityB, point, normal));
+                    Engine.SendToObject(b.gameObject, message, Report(a, velocityB - velocityA, point, -normal));
+                    Separate(bodyA, bodyB, normal, depth);
+                }
+            s_touching = touching;
+        }
+
+        static Vector2 Clamp(Vector2 p, Collider2D c)
+        {
+            Vector2 center = c.Center, h = c.HalfSize;
+            return new Vector2(Mathf.Clamp(p.x, center.x - h.x, center.x + h.x), Mathf.Clamp(p.y, center.y - h.y, center.y + h.y));
+        }
+
+        static Collision2D Report(Collider2D other, Vector2 relativeVelocity, Vector2 point, Vector2 normal)
+        {
+            return new Collision2D
+            {
+                collider = other, transform = other.transform, gameObject = other.gameObject, rigidbody = other.attachedRigidbody,
+                relativeVelocity = relativeVelocity, contacts = new[] { new ContactPoint2D { point = point, normal = normal } }
+            };
+        }
+
+        /// <summary>Pushes the bodies apart, shared by mass, and removes the velocity that drives them together.</summary>
+        static void Separate(Rigidbody2D a, Rigidbody2D b, Vector2 normal, float depth)
+        {
+            bool moveA = a != null && a.dynamic, moveB = b != null && b.dynamic;
+            if (!moveA && !moveB) return;
+            float inverseA = moveA ? 1f / a.mass : 0f, inverseB = moveB ? 1f / b.mass : 0f;
+            float share = inverseA / (inverseA + inverseB);
+            if (moveA) a.transform.position += (Vector3)(normal * depth * share);
+            if (moveB) b.transform.position -= (Vector3)(normal * depth * (1f - share));
+            float closing = Vector2.Dot((a != null ? a.velocity : Vector2.zero) - (b != null ? b.velocity : Vector2.zero), normal);
+            if (closing >= 0f) return;
+            float impulse = closing / (inverseA + inverseB);
+            if (moveA) a.velocity -= normal * impulse * inverseA;
+            if (moveB) b.velocity += normal * impulse * inverseB;
+        }
+    }
+}

@@ -178,8 +178,7 @@ public static class Scenes
         window.gameObject.AddComponent<DismissableWindow>();
         Label("translate:education-title", window, 0, 200, "Title");
         Label("translate:education-text", window, 0, 0, "Text");
-        Button close = Btn("btn_close", window, 0, -200, null, "translate:close", "Close");
-        close.onClick.AddListener(close.gameObject.AddComponent<EducationWindowClose>().OnClick);
+        Btn("btn_close", window, 0, -200, window.gameObject.AddComponent<EducationWindowClose>().OnClick, "translate:close", "Close");
         Host.MarkPrefab(window.gameObject);
         Button education = Btn("btn_education", canvas.transform, -420, -320, null, "translate:education", "Learn");
         EducationPopupButton popup = education.gameObject.AddComponent<EducationPopupButton>();

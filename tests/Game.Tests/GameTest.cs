@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Net;
 using System.Net.Http;
@@ -6,6 +7,7 @@ using System.Net.Sockets;
 using System.Threading;
 using Microsoft.AspNetCore.Builder;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 using Object = UnityEngine.Object;
 
@@ -39,6 +41,8 @@ public abstract class GameTest : IDisposable
 {
     protected readonly string DataPath = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
 
+    readonly List<Action> m_listeners = new List<Action>();
+
     protected GameTest()
     {
         Host.Reset();
@@ -48,6 +52,7 @@ public abstract class GameTest : IDisposable
 
     public void Dispose()
     {
+        m_listeners.ForEach(remove => remove());
         Host.Reset();
         if (Directory.Exists(DataPath)) Directory.Delete(DataPath, true);
     }
@@ -63,29 +68,75 @@ public abstract class GameTest : IDisposable
         return condition();
     }
 
-    /// <summary>Starts at the loader, which downloads in real time, and waits for the main menu.</summary>
-    protected static void StartGame()
+    /// <summary>Starts at the loader, which downloads in real time, until the menu's transition in is over.</summary>
+    protected void StartGame()
     {
+        List<TransitionInCompletedEvent> shown = Heard<TransitionInCompletedEvent>();
         Application.LoadLevel(0);
         DateTime deadline = DateTime.Now.AddSeconds(20);
-        while (Application.loadedLevelName != "MainMenu" && DateTime.Now < deadline)
+        while (shown.Count == 0 && DateTime.Now < deadline)
         {
             Host.Step();
             Thread.Sleep(1);
         }
         Assert.Equal("MainMenu", Application.loadedLevelName);
+        Assert.Single(shown);
     }
 
-    /// <summary>From the menu into a level, without transitions, until the first cat waits on the railgun.</summary>
-    protected static GameManager EnterLevel(int index = 2)
+    /// <summary>From the menu into a level without transitions; back from the overview, the first cat waits on the railgun.</summary>
+    protected GameManager EnterLevel(int index = 2)
     {
+        List<CatInLaunchPositionEvent> ready = Heard<CatInLaunchPositionEvent>();
         SceneManager.Instance.m_useTransitions = false;
         SceneManager.Instance.LoadLevel(index);
-        Assert.True(RunUntil(() => Application.loadedLevel == index));
-        Assert.True(RunUntil(() => GameObject.Find("ClickIndicator(Clone)") != null && Object.FindObjectOfType<BaseCat>().m_catState == BaseCat.CatState.Loaded, 3f));
-        Host.Run(1f);
+        Assert.True(RunUntil(() => ready.Count > 0));
+        Host.Run(3f);
         return Object.FindObjectOfType<GameManager>();
     }
 
     protected static Vector2 ScreenPoint(Vector3 world) { return Camera.main.WorldToScreenPoint(world); }
+
+    protected static string Text(string name) { return GameObject.Find(name).GetComponent<Text>().text; }
+
+    /// <summary>Every event of that type raised from now on, until the test ends.</summary>
+    protected List<T> Heard<T>() where T : GameEvent
+    {
+        List<T> heard = new List<T>();
+        Events.EventDelegate<T> listener = heard.Add;
+        Events.instance.AddListener(listener);
+        m_listeners.Add(() => Events.instance.RemoveListener(listener));
+        return heard;
+    }
+
+    protected static void Click(Vector2 at)
+    {
+        Host.SetMouse(at, true);
+        Host.Step();
+        Host.SetMouse(at, false);
+        Host.Step();
+    }
+
+    /// <summary>Mouse down at from, moved to to over half a second, up there.</summary>
+    protected static void Drag(Vector2 from, Vector2 to)
+    {
+        Host.SetMouse(from, true);
+        Host.Step();
+        for (int i = 1; i <= 30; i++)
+        {
+            Host.SetMouse(from + (to - from) * (i / 30f), true);
+            Host.Step();
+        }
+        Host.SetMouse(to, false);
+        Host.Step();
+    }
+
+    /// <summary>Pulls back from the railgun's start position by pull screen points and lets go; the fired cats.</summary>
+    protected List<CatapultFiredEvent> Fire(Vector2 pull)
+    {
+        List<CatapultFiredEvent> fired = Heard<CatapultFiredEvent>();
+        Vector2 start = ScreenPoint(GameObject.Find("StartPosition").transform.position);
+        Drag(start, start + pull);
+        Assert.True(RunUntil(() => fired.Count > 0, 2f));
+        return fired;
+    }
 }

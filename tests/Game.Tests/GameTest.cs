@@ -130,12 +130,17 @@ public abstract class GameTest : IDisposable
         Host.Step();
     }
 
-    /// <summary>Pulls back from the railgun's start position by pull screen points and lets go; the fired cats.</summary>
+    /// <summary>
+    /// Presses the railgun's start position, lets the camera settle on the cat, pulls back by pull screen
+    /// points and lets go; the fired cats.
+    /// </summary>
     protected List<CatapultFiredEvent> Fire(Vector2 pull)
     {
         List<CatapultFiredEvent> fired = Heard<CatapultFiredEvent>();
-        Vector2 start = ScreenPoint(GameObject.Find("StartPosition").transform.position);
-        Drag(start, start + pull);
+        Transform start = GameObject.Find("StartPosition").transform;
+        Host.SetMouse(ScreenPoint(start.position), true);
+        Host.Run(0.3f);
+        Drag(ScreenPoint(start.position), ScreenPoint(start.position) + pull);
         Assert.True(RunUntil(() => fired.Count > 0, 2f));
         return fired;
     }

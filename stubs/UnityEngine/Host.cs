@@ -33,9 +33,13 @@ namespace UnityEngine
             for (int i = 0; i < Math.Round(seconds / FrameTime); i++) Step();
         }
 
-        /// <summary>The mouse as it is from the next frame on, in screen points.</summary>
+        /// <summary>
+        /// The mouse as it is from the next frame on, in screen points. A press that is not on a button
+        /// leaves nothing selected, as the event system does.
+        /// </summary>
         public static void SetMouse(Vector2 position, bool held)
         {
+            if (held && !Input.s_nextHeld) EventSystem.s_selected = null;
             Input.s_nextMousePosition = position;
             Input.s_nextHeld = held;
         }
@@ -53,8 +57,8 @@ namespace UnityEngine
             Button button = go == null ? null : go.GetComponent<Button>();
             if (button == null) throw new ArgumentException("No active button named " + name);
             Vector2 at = go.transform.position;
-            EventSystem.s_selected = go;
             SetMouse(at, true);
+            EventSystem.s_selected = go;
             Step();
             bool clicks = button && button.enabled && button.interactable && go.activeInHierarchy;
             SetMouse(at, false);

@@ -180,13 +180,34 @@ public class MenuTests : GameTest
         Host.Step();
 
         Assert.True(panel.activeSelf);
+        Dictionary<string, string> stats = Stats();
+        Assert.Equal(EventLogger.instance.GetLogEventCount<LoadMapLogEvent>().ToString(), stats["Levels Loaded"]);
+        Assert.Equal(EventLogger.instance.GetLogEventCount<CatFiredLogEvent>().ToString(), stats["Number of Cats Fired"]);
+        Assert.Equal(EventLogger.instance.GetLogEventCount<LevelCompletedLogEvent>().ToString(), stats["Levels Completed"]);
+    }
+
+    static Dictionary<string, string> Stats()
+    {
         Dictionary<string, string> stats = new Dictionary<string, string>();
         LogMenu log = Object.FindObjectOfType<LogMenu>();
         foreach (Transform grid in new[] { log.StatGrid1, log.StatGrid2 })
             foreach (Transform item in grid)
                 stats[item.GetChild(0).GetComponent<Text>().text] = item.GetChild(1).GetComponent<Text>().text;
-        Assert.Equal(EventLogger.instance.GetLogEventCount<LoadMapLogEvent>().ToString(), stats["Levels Loaded"]);
-        Assert.Equal(EventLogger.instance.GetLogEventCount<CatFiredLogEvent>().ToString(), stats["Number of Cats Fired"]);
-        Assert.StartsWith("Superposition Cat(", stats["Most Fired Cat"]);
+        return stats;
+    }
+
+    [Fact]
+    public void OnATieTheEarlierCatIsTheMostFired()
+    {
+        StartGame();
+        List<CatFiredLogEvent> fires = EventLogger.instance.GetLogEvents<CatFiredLogEvent>();
+        int superposition = fires.FindAll(f => f.CatType == "Superposition Cat").Count, classical = fires.FindAll(f => f.CatType == "Classical Cat").Count;
+        for (; classical <= superposition; classical++) EventLogger.instance.LogEvent(new CatFiredLogEvent("Classical Cat", Vector3.right, 0.5f));
+        for (; superposition < classical; superposition++) EventLogger.instance.LogEvent(new CatFiredLogEvent("Superposition Cat", Vector3.right, 0.5f));
+
+        Object.FindObjectOfType<LogMenu>().ToggleLogPanel();
+        Host.Step();
+
+        Assert.Equal("Superposition Cat(" + superposition + ")", Stats()["Most Fired Cat"]);
     }
 }

@@ -141,4 +141,252 @@ public class PlayTests : GameTest
         Assert.Equal(5f, Vector2.Angle(velocities[0], velocities[2]) * System.Math.Sign(velocities[2].y - velocities[0].y), 2);
         Assert.Equal(3, System.Array.FindAll(Object.FindObjectsOfType<OffscreenIndicator>(), a => a.m_FollowTarget != null).Length);
     }
+
+    [Fact]
+    public void ClickingTwoWaitingCatsSwapsThemAndClickingOneTwiceCancels()
+    {
+        StartGame();
+        List<GameObject> queue = EnterLevel().GetComponent<QueueManager>().remainingCats;
+        GameObject photon = queue[0], superposition = queue[1];
+        float photonX = photon.transform.position.x, superpositionX = superposition.transform.position.x;
+
+        Click(ScreenPoint(photon.transform.position));
+        Assert.True(photon.GetComponent<BaseCat>().swapping);
+        Assert.Equal(0f, photon.GetComponent<Rigidbody2D>().gravityScale);
+        Click(ScreenPoint(photon.transform.position));
+        Assert.False(photon.GetComponent<BaseCat>().swapping);
+        Assert.Equal(1f, photon.GetComponent<Rigidbody2D>().gravityScale);
+
+        Click(ScreenPoint(photon.transform.position));
+        Click(ScreenPoint(superposition.transform.position));
+
+        Assert.Equal(new[] { superposition, photon }, queue);
+        Assert.Equal(superpositionX, photon.transform.position.x, 3);
+        Assert.Equal(photonX, superposition.transform.position.x, 3);
+        Assert.False(photon.GetComponent<BaseCat>().swapping);
+    }
+
+    [Fact]
+    public void TheCameraShowsTheOverviewReturnsToItsStartAndTheLayersFollowByTheirShare()
+    {
+        StartGame();
+        SceneManager.Instance.m_useTransitions = false;
+        SceneManager.Instance.LoadLevel(2);
+        Assert.True(RunUntil(() => Application.loadedLevel == 2));
+        Host.Run(0.1f);
+        Transform camera = Camera.main.transform, layer = GameObject.Find("Parallax").transform;
+        float layerAtOverview = layer.position.x;
+        Assert.Equal(16f, camera.position.x, 1);
+
+        Host.Run(3f);
+
+        Assert.Equal(0f, camera.position.x, 1);
+        Assert.Equal(-16f * 0.9f, layer.position.x - layerAtOverview, 1);
+        Transform offScreen = Object.FindObjectOfType<OffScreenCamera>().transform;
+        Events.instance.Raise(new CameraFollowEvent(GameObject.Find("Magnet").transform));
+        Host.Step();
+        Assert.Equal(new Vector3(21f, 0f, 0f), offScreen.position);
+        Events.instance.Raise(new FreeCameraEvent(false));
+        GameObject.Find("Magnet").transform.position = Vector3.zero;
+        Host.Step();
+        Assert.Equal(new Vector3(21f, 0f, 0f), offScreen.position);
+    }
+
+    [Fact]
+    public void MouseAndTouchDragsPanTheCameraOppositeWaysAndItGlidesOnWithinTheLevel()
+    {
+        StartGame();
+        EnterLevel();
+        Transform camera = Camera.main.transform;
+
+        Drag(new Vector2(700f, 500f), new Vector2(706f, 500f));
+        float released = camera.position.x;
+        Host.Run(0.5f);
+        Assert.True(released > 1f);
+        Assert.True(camera.position.x > released + 0.5f);
+
+        Drag(new Vector2(600f, 500f), new Vector2(1200f, 500f));
+        Host.Run(2f);
+        Assert.InRange(camera.position.x, 30f, 40f - 5f * 1280f / 720f + 0.1f);
+
+        for (int i = 0; i < 20; i++)
+        {
+            Host.SetTouches(new Touch { phase = TouchPhase.Moved, position = new Vector2(600f, 500f), deltaPosition = new Vector2(10f, 0f), deltaTime = Host.FrameTime });
+            Host.Step();
+        }
+        Host.Run(2f);
+        Assert.InRange(camera.position.x, -12f + 5f * 1280f / 720f - 0.1f, -2f);
+    }
+
+    [Fact]
+    public void AShakeJoltsTheCameraAndANonCatIndicatorClickSnapsItBackToStart()
+    {
+        StartGame();
+        EnterLevel();
+        Transform camera = Camera.main.transform;
+        Events.instance.Raise(new CameraShakeEvent(0.5f, 1f));
+        Host.Run(0.2f);
+        Assert.NotEqual(0f, camera.position.y);
+
+        Drag(new Vector2(600f, 500f), new Vector2(1200f, 500f));
+        Host.Run(1f);
+        Events.instance.Raise(new IndicatorClickedEvent(GameObject.Find("Chair").transform));
+        Assert.Equal(0f, camera.position.x);
+    }
+
+    [Fact]
+    public void AnArrowPointsAtAnOffScreenCatClicksThroughAndAnimatesOnRequest()
+    {
+        StartGame();
+        EnterLevel();
+        List<IndicatorClickedEvent> clicked = Heard<IndicatorClickedEvent>();
+        GameObject cat = Fire(new Vector2(-300f, 0f))[0].Cats[0];
+        OffscreenIndicator arrow = System.Array.Find(Object.FindObjectsOfType<OffscreenIndicator>(), a => a.m_FollowTarget == cat.transform);
+        Assert.True(RunUntil(() => arrow.GetComponent<SpriteRenderer>().enabled, 20f));
+        Vector2 at = ScreenPoint(arrow.transform.position);
+        Assert.InRange(at.x, 1100f, 1280f);
+
+        Click(at);
+        Assert.Same(cat.transform, clicked[0].FollowedObject);
+        Events.instance.Raise(new IndicatorAnimateEvent(cat, true));
+        Assert.True(arrow.GetComponent<Animator>().enabled);
+        Events.instance.Raise(new IndicatorAnimateEvent(cat, false));
+        Assert.False(arrow.GetComponent<Animator>().enabled);
+    }
+
+    [Fact]
+    public void AClickerFollowsItsTargetUntilItsRequesterCompletes()
+    {
+        StartGame();
+        EnterLevel();
+        Transform clickers = Object.FindObjectOfType<ClickerManager>().transform;
+        GameObject magnet = GameObject.Find("Magnet"), requester = new GameObject("Requester");
+        Events.instance.Raise(new ClickerRequest(magnet, requester));
+        magnet.transform.position = new Vector3(5f, 5f, 0f);
+        Host.Step();
+        Assert.Equal(2, clickers.childCount);
+        Assert.Equal(magnet.transform.position, clickers.GetChild(1).position);
+
+        Events.instance.Raise(new ClickerComplete(requester));
+        Host.Step();
+        Assert.Equal(1, clickers.childCount);
+        Assert.Equal(GameObject.Find("StartPosition").transform.position, clickers.GetChild(0).position);
+    }
+
+    [Fact]
+    public void PauseStopsTimeAndResumesByItselfWhileSlowAndResumeSetTheScale()
+    {
+        StartGame();
+        EnterLevel();
+        List<TimeResumedEvent> resumed = Heard<TimeResumedEvent>();
+        Events.instance.Raise(new TimeChange(TimeChange.TimeEffects.Pause));
+        float paused = Time.time;
+        Host.Run(3.9f);
+        Assert.Equal(paused, Time.time);
+        Assert.Empty(resumed);
+
+        Host.Run(0.2f);
+        Assert.Single(resumed);
+        Assert.Equal(1f, Time.timeScale);
+        Events.instance.Raise(new TimeChange(TimeChange.TimeEffects.Slow));
+        Assert.Equal(0.5f, Time.timeScale);
+        Events.instance.Raise(new TimeChange(TimeChange.TimeEffects.Resume));
+        Assert.Equal(1f, Time.timeScale);
+    }
+
+    [Fact]
+    public void TheOptionsButtonSpringsThePanelOpenAndShutAndAClickOutsideShutsIt()
+    {
+        StartGame();
+        EnterLevel();
+        RectTransform panel = (RectTransform)GameObject.Find("pnl_options").transform;
+        Host.Press("btn_options");
+        Host.Run(1f);
+        Assert.Equal(0.425f, panel.anchorMax.y, 3);
+        Host.Press("btn_options");
+        Host.Run(1f);
+        Assert.Equal(0.12f, panel.anchorMax.y, 3);
+
+        Host.Press("btn_options");
+        Host.Run(1f);
+        Click(new Vector2(640f, 600f));
+        Host.Run(1f);
+        Assert.Equal(0.12f, panel.anchorMax.y, 3);
+    }
+
+    [Fact]
+    public void APausedGameResumesBeforeTheOptionsOpenAndAfterGameOverTheyOnlyShut()
+    {
+        StartGame();
+        GameManager manager = EnterLevel();
+        RectTransform panel = (RectTransform)GameObject.Find("pnl_options").transform;
+        BoxHUD hud = Object.FindObjectOfType<BoxHUD>();
+        List<TimeResumedEvent> resumed = Heard<TimeResumedEvent>();
+        Events.instance.Raise(new TimeChange(TimeChange.TimeEffects.Pause));
+        hud.OptionsToggle();
+        Assert.Equal(1f, Time.timeScale);
+        Assert.Single(resumed);
+
+        Host.Run(1f);
+        manager.SetGameOver();
+        Host.Run(2.5f);
+        Assert.Equal(0.12f, panel.anchorMax.y, 3);
+        hud.OptionsToggle();
+        Host.Run(1f);
+        Assert.Equal(0.12f, panel.anchorMax.y, 3);
+    }
+
+    [Fact]
+    public void TheFpsHudStartsHiddenAndShowsTheRatesInGreenOnceToggled()
+    {
+        StartGame();
+        EnterLevel();
+        FPSHUD fps = Object.FindObjectOfType<FPSHUD>();
+        Assert.False(fps.m_FPSText.gameObject.activeSelf);
+
+        Host.Press("btn_options");
+        Host.Run(0.5f);
+        Host.Press("btn_fps");
+        Host.Run(1f);
+
+        Assert.True(fps.m_FPSText.gameObject.activeSelf);
+        Assert.Equal("Current:\t60.00 FPS", fps.m_FPSText.text);
+        Assert.Equal("Average:\t60.00 FPS", fps.m_AverageFPSText.text);
+        Assert.Equal(Color.green, fps.m_FPSText.color);
+        Assert.Equal(0.12f, ((RectTransform)GameObject.Find("pnl_options").transform).anchorMax.y, 2);
+    }
+
+    [Fact]
+    public void TheTutorialNamesTheCatTogglesCollapsesOnFireAndReExpands()
+    {
+        StartGame();
+        EnterLevel(3);
+        Text description = Object.FindObjectOfType<TutorialText>().m_CatDescText;
+        Assert.Equal("Superposition Cat", Text("txt_cat_name"));
+        Assert.Equal("X", Text("txt_help"));
+
+        Host.Press("btn_help");
+        Assert.Equal("?", Text("txt_help"));
+        Assert.False(description.enabled);
+        Events.instance.Raise(new HelpRequested());
+        Assert.Equal("X", Text("txt_help"));
+
+        Fire(new Vector2(-300f, 0f));
+        Assert.Equal("X", Text("txt_help"));
+        Assert.True(RunUntil(() => Text("txt_cat_name") == "Classical Cat", 3f));
+        Assert.Equal("Flies the way you fire it, and falls.", description.text);
+    }
+
+    [Fact]
+    public void OnARetryTheTutorialStartsCollapsedAndStaysSoAfterAFire()
+    {
+        StartGame();
+        EnterLevel();
+        SceneManager.Instance.RetryLevel();
+        List<CatInLaunchPositionEvent> ready = Heard<CatInLaunchPositionEvent>();
+        Assert.True(RunUntil(() => ready.Count > 0));
+        Assert.Equal("?", Text("txt_help"));
+        Fire(new Vector2(-300f, 0f));
+        Assert.Equal("?", Text("txt_help"));
+    }
 }

@@ -111,6 +111,24 @@ public class PlayTests : GameTest
     }
 
     [Fact]
+    public void ACatThatBreaksWhatItHitsKeepsEightyPercentOfItsSpeed()
+    {
+        StartGame();
+        EnterLevel();
+        GameObject glass = GameObject.Find("GlassBlock");
+        Rigidbody2D cat = Fire(new Vector2(-300f, 0f))[0].Cats[0].GetComponent<Rigidbody2D>();
+        Vector2 before = cat.velocity;
+        for (int i = 0; i < 120 && glass; i++)
+        {
+            before = cat.velocity;
+            Host.Step();
+        }
+        Assert.False(glass);
+        Assert.Equal(before.x * 0.8f, cat.velocity.x, 3);
+        Assert.Equal(before.y * 0.8f, cat.velocity.y, 3);
+    }
+
+    [Fact]
     public void APhotonCatFliesWithoutGravityAndBouncesAtItsLaunchSpeed()
     {
         StartGame();

@@ -81,7 +81,7 @@ public static class Scenes
         return label;
     }
 
-    /// <summary>A button with its Image and a label as its first child.</summary>
+    /// <summary>A button with its Image and a label as its first child. A text to translate holds its key until it is.</summary>
     static Button Btn(string name, Transform parent, float x, float y, UnityAction onClick, string labelName, string label)
     {
         RectTransform rt = Ui(name, parent, x, y, 160, 40);
@@ -133,7 +133,7 @@ public static class Scenes
         new GameObject("EventSystem").AddComponent<EventSystem>();
         Canvas canvas = NewCanvas("MenuCanvas");
 
-        Label("translate:title", canvas.transform, 0, 300, "Title").gameObject.AddComponent<FloatingUI>().Radius = 5;
+        Label("translate:title", canvas.transform, 0, 300, "title").gameObject.AddComponent<FloatingUI>().Radius = 5;
 
         GameObject menuObject = new GameObject("MainMenu");
         menuObject.AddComponent<AudioSource>();
@@ -142,10 +142,10 @@ public static class Scenes
         menu.m_StartSound = Clip("start");
         menu.m_MainCanvas = canvas;
         menu.m_PlayButtonPanel = Ui("pnl_play", canvas.transform, 0, -100, 400, 120);
-        Btn("btn_play", menu.m_PlayButtonPanel, 0, 0, menu.ToggleLevelSelect, "translate:play", "Play");
+        Btn("btn_play", menu.m_PlayButtonPanel, 0, 0, menu.ToggleLevelSelect, "translate:play", "play");
         menu.m_LevelSelectPanel = Ui("pnl_levels", canvas.transform, 0, -100, 600, 240);
-        Btn("btn_level_2", menu.m_LevelSelectPanel, 0, 40, () => menu.LoadMap(2), "translate:level-1", "Level 1");
-        Btn("btn_back", menu.m_LevelSelectPanel, 0, -60, menu.ToggleLevelSelect, "translate:back", "Back");
+        Btn("btn_level_2", menu.m_LevelSelectPanel, 0, 40, () => menu.LoadMap(2), "translate:level-1", "level-1");
+        Btn("btn_back", menu.m_LevelSelectPanel, 0, -60, menu.ToggleLevelSelect, "translate:back", "back");
 
         // The language panel waits below the screen and slides up over the language button.
         GameObject logo = SpriteObj("MenuLogo", null, 0, 1.5f, 200, 100);
@@ -176,11 +176,11 @@ public static class Scenes
         window.anchorMax = new Vector2(0.9f, 0.9f);
         window.gameObject.AddComponent<Image>();
         window.gameObject.AddComponent<DismissableWindow>();
-        Label("translate:education-title", window, 0, 200, "Title");
-        Label("translate:education-text", window, 0, 0, "Text");
-        Btn("btn_close", window, 0, -200, window.gameObject.AddComponent<EducationWindowClose>().OnClick, "translate:close", "Close");
+        Label("translate:education-title", window, 0, 200, "education-title");
+        Label("translate:education-text", window, 0, 0, "education-text");
+        Btn("btn_close", window, 0, -200, window.gameObject.AddComponent<EducationWindowClose>().OnClick, "translate:close", "close");
         Host.MarkPrefab(window.gameObject);
-        Button education = Btn("btn_education", canvas.transform, -420, -320, null, "translate:education", "Learn");
+        Button education = Btn("btn_education", canvas.transform, -420, -320, null, "translate:education", "education");
         EducationPopupButton popup = education.gameObject.AddComponent<EducationPopupButton>();
         popup.TutorialPrefab = window.gameObject;
         education.onClick.AddListener(popup.ShowEducationWindow);
@@ -389,7 +389,7 @@ public static class Scenes
         hud.m_ButtonClick = Clip("click");
         hud.m_ScoreText = Label("txt_score", canvas.transform, -500, 320, string.Empty);
         hud.m_GoalText = Label("txt_goal", canvas.transform, -500, 280, string.Empty);
-        hud.m_ExceptionObject = Btn("btn_options", canvas.transform, 560, 320, hud.OptionsToggle, "translate:options", "Options").gameObject;
+        hud.m_ExceptionObject = Btn("btn_options", canvas.transform, 560, 320, hud.OptionsToggle, "translate:options", "options").gameObject;
         RectTransform options = Ui("pnl_options", canvas.transform, 560, 180, 200, 0);
         options.anchorMin = new Vector2(0.9f, 0.12f);
         options.anchorMax = new Vector2(0.9f, 0.425f);
@@ -424,9 +424,9 @@ public static class Scenes
         screen.m_BonusScoreText = Label("txt_bonus", screen.m_panel, 0, 50, string.Empty);
         screen.m_TotalScoreText = Label("txt_total", screen.m_panel, 0, 10, string.Empty);
         screen.m_InfoText = Label("txt_info", screen.m_panel, 0, -40, string.Empty);
-        Btn("btn_retry", screen.m_panel, -200, -150, screen.Retry, "translate:retry", "Retry");
-        Btn("btn_menu", screen.m_panel, 0, -150, screen.MainMenu, "translate:main-menu", "Menu");
-        screen.m_NextLevelButton = Btn("btn_next", screen.m_panel, 200, -150, screen.NextLevel, "translate:next-level", "Next");
+        Btn("btn_retry", screen.m_panel, -200, -150, screen.Retry, "translate:retry", "retry");
+        Btn("btn_menu", screen.m_panel, 0, -150, screen.MainMenu, "translate:main-menu", "main-menu");
+        screen.m_NextLevelButton = Btn("btn_next", screen.m_panel, 200, -150, screen.NextLevel, "translate:next-level", "next-level");
 
         // What the editor did before the scene was saved: materials and the background applied.
         materials.UpdateAllLevelObjects();

@@ -108,6 +108,7 @@ public class MenuTests : GameTest
         List<TransitionInCompletedEvent> completed = Heard<TransitionInCompletedEvent>();
         SceneManager manager = SceneManager.Instance;
 
+        TranslationManager.instance.SetCurrentLanguage("FR");
         manager.LoadLevel(2);
         Host.Step();
         CircleSceneTransition[] wipes = Object.FindObjectsOfType<CircleSceneTransition>();
@@ -119,7 +120,7 @@ public class MenuTests : GameTest
         Assert.True(RunUntil(() => completed.Count == 1));
         Assert.True(hud.enabled);
         Assert.Equal(loads + 1, EventLogger.instance.GetLogEventCount<LoadMapLogEvent>());
-        Assert.Equal("Retry", Text("translate:retry"));
+        Assert.Equal("Rejouer", Text("translate:retry"));
         Assert.False(manager.IsRetry);
 
         manager.RetryLevel();

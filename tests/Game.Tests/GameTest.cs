@@ -73,7 +73,7 @@ public abstract class GameTest : IDisposable
     {
         List<TransitionInCompletedEvent> shown = Heard<TransitionInCompletedEvent>();
         Application.LoadLevel(0);
-        DateTime deadline = DateTime.Now.AddSeconds(20);
+        DateTime deadline = DateTime.Now.AddSeconds(8);
         while (shown.Count == 0 && DateTime.Now < deadline)
         {
             Host.Step();

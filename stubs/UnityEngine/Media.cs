@@ -111,7 +111,6 @@ namespace UnityEngine
 
         public void Play(string stateName, int layer, float normalizedTime) { state = stateName; }
         public void SetBool(string name, bool value) { bools[name] = value; }
-        public bool GetBool(string name) { bool v; return bools.TryGetValue(name, out v) && v; }
         public void SetTrigger(string name) { triggers.Add(name); }
 
         internal override void OnCopied(Func<object, object> remap)
@@ -175,7 +174,6 @@ namespace UnityEngine
 
     public struct Touch
     {
-        public int fingerId { get; set; }
         public Vector2 position { get; set; }
         public Vector2 deltaPosition { get; set; }
         public float deltaTime { get; set; }

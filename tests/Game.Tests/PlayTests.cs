@@ -27,7 +27,7 @@ public class PlayTests : GameTest
         for (int i = 0; i < 60; i++)
         {
             Host.Step();
-            highest = Mathf.Max(highest, queue[1].transform.position.y);
+            highest = System.Math.Max(highest, queue[1].transform.position.y);
         }
         Assert.True(highest > lowest + 0.1f);
     }

@@ -27,8 +27,6 @@ namespace UnityEngine
 
         internal static void Register(GameObject go) { s_objects.Add(go); }
 
-        internal static List<GameObject> LiveObjects() { return s_objects; }
-
         /// <summary>A message method of that name and parameter count, the most derived one, private ones included.</summary>
         internal static MethodInfo FindMethod(Type type, string name, int parameterCount)
         {
@@ -246,11 +244,7 @@ namespace UnityEngine
             copy.transform.localPosition = position ?? root.transform.position;
             copy.transform.localRotation = rotation ?? root.transform.rotation;
             copy.name = root.name + "(Clone)";
-            List<GameObject> tree = new List<GameObject>();
-            CollectTree(copy, tree);
-            foreach (GameObject g in tree)
-                foreach (Component c in g.m_components.ToArray())
-                    if (c is MonoBehaviour) TryAwake((MonoBehaviour)c);
+            AwakeHierarchy(copy);
             return (Object)map[original];
         }
 

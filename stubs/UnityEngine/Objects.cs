@@ -75,7 +75,7 @@ namespace UnityEngine
         public static Object[] FindObjectsOfType(Type type)
         {
             List<Object> found = new List<Object>();
-            foreach (GameObject go in Engine.LiveObjects())
+            foreach (GameObject go in Engine.s_objects)
             {
                 if (!go.activeInHierarchy) continue;
                 if (type.IsInstanceOfType(go)) found.Add(go);
@@ -203,7 +203,7 @@ namespace UnityEngine
 
         public static GameObject Find(string name)
         {
-            foreach (GameObject go in Engine.LiveObjects())
+            foreach (GameObject go in Engine.s_objects)
                 if (go.name == name && go.activeInHierarchy) return go;
             return null;
         }
@@ -219,7 +219,7 @@ namespace UnityEngine
         public static GameObject[] FindGameObjectsWithTag(string tag)
         {
             List<GameObject> found = new List<GameObject>();
-            foreach (GameObject go in Engine.LiveObjects())
+            foreach (GameObject go in Engine.s_objects)
                 if (go.tag == tag && go.activeInHierarchy) found.Add(go);
             return found.ToArray();
         }

@@ -74,7 +74,10 @@ public class BounceTest : MonoBehaviour {
 
     }
 
-
+    void FixedUpdate () {
+        // Contacts are reported again after each physics step, so only the current ones are kept.
+        _contactNormals.Clear();
+    }
 
     /// <summary>
     /// Only the first contact point is used.
@@ -83,6 +86,7 @@ public class BounceTest : MonoBehaviour {
     {
         // 壁との接触平面から得た法線
         Vector2 normalA = collision.contacts[0].normal;
+        _contactNormals.Add(new ContactNormal { worldPosition = collision.contacts[0].point, contactNormal = normalA });
         
         // 法線から得た垂線
         Vector2 normalAp = new Vector2(normalA.y, -normalA.x);      // 垂線1

@@ -12,7 +12,7 @@ public class GameEvent
 
 /// <summary>
 /// One event hub for the whole run. Listeners are kept per event type and called in the order they
-/// were added.
+/// were added; a listener already there is not added again.
 /// </summary>
 public class Events
 {
@@ -37,6 +37,10 @@ public class Events
 	{
 		Delegate existing;
 		delegates.TryGetValue(typeof(T), out existing);
+		if (existing != null && Array.IndexOf(existing.GetInvocationList(), del) >= 0)
+		{
+			return;
+		}
 		delegates[typeof(T)] = Delegate.Combine(existing, del);
 	}
 

@@ -117,6 +117,7 @@ public partial class GameCamera : MonoBehaviour {
             if (m_input.ClickDown)
             {
                 scrollVelocity = 0.0f;
+                m_cameraDragSpeed = 0.0f;
             }
 		    else if (m_input.Moved)
 		    {
@@ -164,7 +165,7 @@ public partial class GameCamera : MonoBehaviour {
 			m_firstUpdate = true;
 		}
 
-		Vector3 nextPosition = transform.position;
+		Vector3 nextPosition = m_originPosition;
 
 		if(m_input.Moved && !m_firstMove)
         {

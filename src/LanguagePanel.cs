@@ -51,6 +51,7 @@ public class LanguagePanel : MonoBehaviour {
         // made while it was active, so they stay visible.
         baseButton.SetActive(false);
         opened_position = new Vector3(closed_position.x, panel_opened_y, closed_position.z);
+        TranslateLogo();
         loaded = true;
     }
 

@@ -14,7 +14,8 @@ public class PhotonCat : BaseCat {
     }
 
     protected override void OnCollisionEnter2D(Collision2D coll) {
-        // Mirrors the launch velocity, not the current one, so bounces keep launch speed.
-        m_rigidbody.velocity = Vector3.Reflect(m_startVelocity, coll.contacts[0].normal);
+        // Mirrors the leg it flew in, kept at launch speed, and flies that mirror as its next leg.
+        m_startVelocity = Vector3.Reflect(m_startVelocity, coll.contacts[0].normal);
+        m_rigidbody.velocity = m_startVelocity;
     }
 }

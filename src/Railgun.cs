@@ -112,6 +112,7 @@ public class Railgun : MonoBehaviour {
 
 				Events.instance.Raise(new ClickerComplete(gameObject));
 				m_railState = RailgunState.AimingCat;
+				m_fireableCat.StretchPercent = 0f;
 				m_catTemplate.transform.position = m_StartPosition.position;
 				m_fireableCat.FireCat.transform.parent = m_Chair;
 				m_fireableCat.FireCat.transform.localPosition = new Vector3(0f, m_chairYOffset, 0f);

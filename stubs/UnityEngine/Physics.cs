@@ -187,10 +187,11 @@ namespace UnityEngine
                     float depth = Math.Min(overlapX, overlapY);
                     Vector2 velocityA = bodyA != null ? bodyA.velocity : Vector2.zero, velocityB = bodyB != null ? bodyB.velocity : Vector2.zero;
                     Vector2 point = (Clamp(b.Center, a) + Clamp(a.Center, b)) / 2f;
+                    // As in Unity, the messages come after the contact is solved, so a script's velocity stands.
+                    Separate(bodyA, bodyB, normal, depth);
                     string message = first ? "OnCollisionEnter2D" : "OnCollisionStay2D";
                     Engine.SendToObject(a.gameObject, message, Report(b, velocityA - velocityB, point, normal));
                     Engine.SendToObject(b.gameObject, message, Report(a, velocityB - velocityA, point, -normal));
-                    Separate(bodyA, bodyB, normal, depth);
                 }
             s_touching = touching;
         }

@@ -42,6 +42,7 @@ public class MenuTests : GameTest
 
         Assert.Equal("Go", Text("translate:play"));
         Assert.Equal("EN", PlayerPrefs.GetString("language", string.Empty));
+        Assert.Equal(256f, GameObject.FindWithTag("MenuLogo").GetComponent<SpriteRenderer>().sprite.rect.width);
     }
 
     [Fact]

@@ -289,10 +289,11 @@ public class ObjectTests : GameTest
     }
 
     [Fact]
-    public void ARemovedListenerHearsNothing()
+    public void AListenerAddedTwiceHearsOnceAndRemovedHearsNothing()
     {
         int heard = 0;
         Events.EventDelegate<HelpRequested> listener = e => heard++;
+        Events.instance.AddListener(listener);
         Events.instance.AddListener(listener);
         Events.instance.Raise(new HelpRequested());
         Events.instance.RemoveListener(listener);
@@ -362,10 +363,12 @@ public class ObjectTests : GameTest
         ball.AddComponent<BoxCollider2D>();
         BounceTest bounce = ball.AddComponent<BounceTest>();
         bounce.InitialDirection = new Vector3(1f, -1f, 0f);
-        bounce.InitialForce = 5f;
+        bounce.InitialForce = 3f;
+        Assert.True(RunUntil(() => ball.GetComponent<Rigidbody2D>().velocity == new Vector2(3f, 0f), 1f));
+        Assert.Contains("line (0.8, -3.5, 0.0) (0.8, -2.5, 0.0) RGBA(1.000, 0.000, 0.000, 1.000)", Host.DrawGizmos());
         Host.Run(1f);
         Assert.Equal(2f, spring.transform.position.x, 2);
-        Assert.Equal(new Vector2(5f, 0f), ball.GetComponent<Rigidbody2D>().velocity);
+        Assert.Equal(new Vector2(3f, 0f), ball.GetComponent<Rigidbody2D>().velocity);
         Click(new Vector2(640f, 600f));
         Host.Run(1f);
         Assert.Equal(5f, spring.transform.position.x, 2);

@@ -63,7 +63,7 @@ public class PlayTests : GameTest
     }
 
     [Fact]
-    public void AShortPullPutsTheCatBackAndAnIdleRailgunShowsItsHintArrow()
+    public void AShortPullOrAQuickPressAfterAShotPutsTheCatBackAndAnIdleRailgunShowsItsHintArrow()
     {
         StartGame();
         EnterLevel();
@@ -82,6 +82,14 @@ public class PlayTests : GameTest
         Assert.Equal(start.position, CatNamed("ClassicCat").transform.position);
         Host.Run(3f);
         Assert.NotNull(GameObject.Find("OffscreenArrow(Clone)"));
+
+        Fire(new Vector2(-300f, 0f));
+        Assert.True(RunUntil(() => CatNamed("PhotonCat").m_catState == BaseCat.CatState.Loaded, 3f));
+        Host.Run(1f);
+        Click(ScreenPoint(start.position));
+        Host.Run(0.5f);
+        Assert.Single(fired);
+        Assert.Equal(start.position, CatNamed("PhotonCat").transform.position);
     }
 
     [Fact]
@@ -129,7 +137,7 @@ public class PlayTests : GameTest
     }
 
     [Fact]
-    public void APhotonCatFliesWithoutGravityAndBouncesAtItsLaunchSpeed()
+    public void APhotonCatFliesWithoutGravityAndMirrorsEachLegAtItsLaunchSpeed()
     {
         StartGame();
         EnterLevel();
@@ -142,8 +150,14 @@ public class PlayTests : GameTest
         Host.Run(0.2f);
         Assert.Equal(0f, photon.gravityScale);
         Assert.Equal(launch, photon.velocity);
-        Assert.True(RunUntil(() => Vector2.Angle(launch, photon.velocity) > 10f, 3f));
-        Assert.Equal(launch.magnitude, photon.velocity.magnitude, 3);
+        Vector2 leg = launch;
+        for (int hit = 0; hit < 3; hit++)
+        {
+            Vector2 flown = leg;
+            Assert.True(RunUntil(() => photon.velocity != flown, 5f));
+            leg = photon.velocity;
+            Assert.True(leg == new Vector2(-flown.x, flown.y) || leg == new Vector2(flown.x, -flown.y));
+        }
     }
 
     [Fact]
@@ -211,7 +225,7 @@ public class PlayTests : GameTest
     }
 
     [Fact]
-    public void MouseAndTouchDragsPanTheCameraOppositeWaysAndItGlidesOnWithinTheLevel()
+    public void MouseAndTouchDragsPanTheCameraOppositeWaysAndItGlidesOnWithinTheLevelUntilAPress()
     {
         StartGame();
         EnterLevel();
@@ -222,6 +236,10 @@ public class PlayTests : GameTest
         Host.Run(0.5f);
         Assert.True(released > 1f);
         Assert.True(camera.position.x > released + 0.5f);
+        Click(new Vector2(700f, 500f));
+        float stopped = camera.position.x;
+        Host.Run(1f);
+        Assert.Equal(stopped, camera.position.x, 1);
 
         Drag(new Vector2(600f, 500f), new Vector2(1200f, 500f));
         Host.Run(2f);
@@ -237,17 +255,18 @@ public class PlayTests : GameTest
     }
 
     [Fact]
-    public void AShakeJoltsTheCameraAndANonCatIndicatorClickSnapsItBackToStart()
+    public void AShakeJoltsTheCameraThatSettlesBackAndANonCatIndicatorClickSnapsItBackToStart()
     {
         StartGame();
         EnterLevel();
         Transform camera = Camera.main.transform;
+        Drag(new Vector2(600f, 500f), new Vector2(1200f, 500f));
+        Host.Run(1f);
         Events.instance.Raise(new CameraShakeEvent(0.5f, 1f));
         Host.Run(0.2f);
         Assert.NotEqual(0f, camera.position.y);
-
-        Drag(new Vector2(600f, 500f), new Vector2(1200f, 500f));
         Host.Run(1f);
+        Assert.Equal(0f, camera.position.y, 3);
         Events.instance.Raise(new IndicatorClickedEvent(GameObject.Find("Chair").transform));
         Assert.Equal(0f, camera.position.x);
     }

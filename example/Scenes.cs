@@ -342,7 +342,7 @@ public static class Scenes
         magnetObject.AddComponent<AudioSource>();
         Magnet magnet = magnetObject.AddComponent<Magnet>();
         magnet.radius = 6f;
-        magnet.maxForce = 10f;
+        magnet.maxForce = 100f;
         magnet.duration = 2f;
         magnet.alphaMod = 0.1f;
         magnet.magnetPull = SpriteObj("MagnetPull", magnetObject.transform, 0, 0, 100, 100).transform;

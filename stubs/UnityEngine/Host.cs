@@ -49,7 +49,7 @@ namespace UnityEngine
 
         /// <summary>
         /// The mouse goes down and up at the centre of the active button of that name over two frames, the
-        /// EventSystem selects it, and its onClick runs when it is interactable. False when it was not.
+        /// EventSystem selects it, and its onClick runs when it is interactable and shown. False when it was not.
         /// </summary>
         public static bool Press(string name)
         {
@@ -60,7 +60,7 @@ namespace UnityEngine
             SetMouse(at, true);
             EventSystem.s_selected = go;
             Step();
-            bool clicks = button && button.enabled && button.interactable && go.activeInHierarchy;
+            bool clicks = button && button.enabled && button.interactable && Shown(go);
             SetMouse(at, false);
             if (clicks) button.onClick.Invoke();
             Step();
@@ -79,7 +79,14 @@ namespace UnityEngine
             PlayerPrefs.s_path = null;
         }
 
-        /// <summary>Each active, enabled Text by its object's name (a repeated name gets #2, #3…), in scene order.</summary>
+        /// <summary>Active and not scaled to nothing on x or y, as the panels hide by a scale tween to 0.</summary>
+        static bool Shown(GameObject go)
+        {
+            Vector3 scale = go.transform.lossyScale;
+            return go.activeInHierarchy && scale.x != 0f && scale.y != 0f;
+        }
+
+        /// <summary>Each shown, enabled Text by its object's name (a repeated name gets #2, #3…), in scene order.</summary>
         public static List<KeyValuePair<string, string>> Texts()
         {
             List<KeyValuePair<string, string>> texts = new List<KeyValuePair<string, string>>();
@@ -87,7 +94,7 @@ namespace UnityEngine
             foreach (GameObject go in Engine.s_objects)
             {
                 Text t = go.GetComponent<Text>();
-                if (t == null || !t.enabled || !go.activeInHierarchy) continue;
+                if (t == null || !t.enabled || !Shown(go)) continue;
                 int n;
                 seen[go.name] = n = seen.TryGetValue(go.name, out n) ? n + 1 : 1;
                 texts.Add(new KeyValuePair<string, string>(n == 1 ? go.name : go.name + "#" + n, t.text));
@@ -95,7 +102,7 @@ namespace UnityEngine
             return texts;
         }
 
-        /// <summary>What a screen would show: the scene, each visible sprite on screen, each active text.</summary>
+        /// <summary>What a screen would show: the scene, each visible sprite on screen, each shown text.</summary>
         public static string Describe()
         {
             StringBuilder sb = new StringBuilder("scene " + Application.loadedLevelName + "\n");
@@ -103,7 +110,7 @@ namespace UnityEngine
             foreach (GameObject go in Engine.s_objects)
             {
                 SpriteRenderer sr = go.GetComponent<SpriteRenderer>();
-                if (camera == null || sr == null || !sr.enabled || sr.sprite == null || !go.activeInHierarchy) continue;
+                if (camera == null || sr == null || !sr.enabled || sr.sprite == null || !Shown(go)) continue;
                 Vector3 p = camera.WorldToScreenPoint(go.transform.position);
                 if (p.x >= 0 && p.x <= Screen.width && p.y >= 0 && p.y <= Screen.height)
                     sb.AppendFormat("sprite {0} at {1:F0} {2:F0}\n", go.name, p.x, p.y);

@@ -1,6 +1,6 @@
 // Stand-in for the Unity engine (UnityEngine.dll), which can't run here: plain 2D physics. Bodies
 // fall and fly; colliders are taken as axis-aligned boxes; overlaps send Unity's messages and are
-// then pushed apart, inelastic and without friction.
+// then pushed apart, inelastic, with plain Coulomb friction at Unity's default coefficient 0.4.
 using System;
 using System.Collections.Generic;
 
@@ -211,7 +211,10 @@ namespace UnityEngine
             };
         }
 
-        /// <summary>Pushes the bodies apart, shared by mass, and removes the velocity that drives them together.</summary>
+        /// <summary>
+        /// Pushes the bodies apart, shared by mass, and removes the velocity that drives them together; friction
+        /// takes the sliding along the surface, by at most 0.4 times that normal impulse, shared the same way.
+        /// </summary>
         static void Separate(Rigidbody2D a, Rigidbody2D b, Vector2 normal, float depth)
         {
             bool moveA = a != null && a.dynamic, moveB = b != null && b.dynamic;
@@ -220,11 +223,14 @@ namespace UnityEngine
             float share = inverseA / (inverseA + inverseB);
             if (moveA) a.transform.position += (Vector3)(normal * depth * share);
             if (moveB) b.transform.position -= (Vector3)(normal * depth * (1f - share));
-            float closing = Vector2.Dot((a != null ? a.velocity : Vector2.zero) - (b != null ? b.velocity : Vector2.zero), normal);
+            Vector2 relative = (a != null ? a.velocity : Vector2.zero) - (b != null ? b.velocity : Vector2.zero);
+            float closing = Vector2.Dot(relative, normal);
             if (closing >= 0f) return;
             float impulse = closing / (inverseA + inverseB);
-            if (moveA) a.velocity -= normal * impulse * inverseA;
-            if (moveB) b.velocity += normal * impulse * inverseB;
+            Vector2 tangent = new Vector2(-normal.y, normal.x);
+            float friction = Mathf.Clamp(Vector2.Dot(relative, tangent) / (inverseA + inverseB), 0.4f * impulse, -0.4f * impulse);
+            if (moveA) a.velocity -= (normal * impulse + tangent * friction) * inverseA;
+            if (moveB) b.velocity += (normal * impulse + tangent * friction) * inverseB;
         }
     }
 }

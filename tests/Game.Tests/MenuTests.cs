@@ -77,18 +77,21 @@ public class MenuTests : GameTest
     }
 
     [Fact]
-    public void PlaySwapsThePanelsBackSwapsThemAgainAndALevelButtonLoadsTheLevel()
+    public void PlaySwapsThePanelsBackSwapsThemAgainAndOnlyAShownLevelButtonLoadsTheLevel()
     {
         StartGame();
         RectTransform play = (RectTransform)GameObject.Find("pnl_play").transform;
         RectTransform levels = (RectTransform)GameObject.Find("pnl_levels").transform;
         AudioSource audio = Object.FindObjectOfType<MainMenu>().GetComponent<AudioSource>();
         Assert.Equal(Vector3.zero, levels.localScale);
+        Assert.False(Host.Press("btn_level_2"));
+        Assert.DoesNotContain(Host.Texts(), t => t.Key == "translate:level-1");
 
         Host.Press("btn_play");
         Host.Run(0.5f);
         Assert.Equal(Vector3.zero, play.localScale);
         Assert.Equal(Vector3.one, levels.localScale);
+        Assert.Contains(Host.Texts(), t => t.Key == "translate:level-1");
         Assert.Equal("start", audio.played[audio.played.Count - 1].name);
 
         Host.Press("btn_back");

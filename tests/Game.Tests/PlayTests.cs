@@ -93,7 +93,7 @@ public class PlayTests : GameTest
     }
 
     [Fact]
-    public void TheCatTurnsAlongItsFlightContactsOnceLoadsTheNextCatAndStopsAtTheBoundary()
+    public void TheCatTurnsAlongItsFlightContactsOnceLoadsTheNextCatAndComesToRestOnTheFloor()
     {
         StartGame();
         EnterLevel();
@@ -109,7 +109,8 @@ public class PlayTests : GameTest
         Assert.True(RunUntil(() => contacts.Count > 0, 3f));
         Assert.Equal(1f, Time.timeScale);
         Assert.Equal("PhotonCat(Clone)", loaded[0].NewCat.name);
-        Assert.True(RunUntil(() => stopped.Count > 0, 30f));
+        Assert.True(RunUntil(() => stopped.Count > 0, 3f));
+        Assert.InRange(cat.transform.position.x, 0f, 30f);
         Host.Step();
 
         Assert.Single(contacts);

@@ -248,28 +248,30 @@ public static class Scenes
         box.m_DamagedSprite = Blank("box-damaged", 100, 100);
         box.m_FrozenSprite = Blank("box-frozen", 100, 100);
         box.audioImpact = Clip("box-impact");
+        box.DestructSprite = Blank("box-points", 100, 50);
         box.Kitten = kitten;
         box.minKittens = 2;
         box.maxKittens = 4;
         return box;
     }
 
-    static GameObject Boundary(string name, float x)
+    static GameObject Boundary(string name, float x, float y, Vector2 size)
     {
-        GameObject go = Obj(name, null, x, -4f);
+        GameObject go = Obj(name, null, x, y);
         go.tag = "Boundary";
         BoxCollider2D trigger = go.AddComponent<BoxCollider2D>();
         trigger.isTrigger = true;
-        trigger.size = new Vector2(1f, 100f);
-        go.AddComponent<BoundaryGizmo>();
+        trigger.size = size;
+        go.AddComponent<BoundaryGizmo>().Horizontal = size.x < size.y;
         return go;
     }
 
     static void Level(int[] catQueue, BackgroundManager.BackgroundType background)
     {
         new GameObject("EventSystem").AddComponent<EventSystem>();
-        GameObject left = Boundary("Boundary_Left", -12f);
-        GameObject right = Boundary("Boundary_Right", 40f);
+        GameObject left = Boundary("Boundary_Left", -12f, -4f, new Vector2(1f, 100f));
+        GameObject right = Boundary("Boundary_Right", 40f, -4f, new Vector2(1f, 100f));
+        Boundary("Boundary_Top", 14f, 46f, new Vector2(53f, 1f));
 
         Camera camera = MainCamera();
         GameCamera gameCamera = camera.gameObject.AddComponent<GameCamera>();
@@ -310,6 +312,8 @@ public static class Scenes
             Pool(PooledObject.ObjectType.POINTS, Pooled("Points", false), 4),
             Pool(PooledObject.ObjectType.GLASS_BREAK, Pooled("GlassBreak", true), 3),
             Pool(PooledObject.ObjectType.METAL_BREAK, Pooled("MetalBreak", true), 2),
+            Pool(PooledObject.ObjectType.GLASS_FROZEN_BREAK, Pooled("GlassFrozenBreak", true), 2),
+            Pool(PooledObject.ObjectType.METAL_FROZEN_BREAK, Pooled("MetalFrozenBreak", true), 2),
         };
 
         MaterialManager materials = new GameObject("MaterialManager").AddComponent<MaterialManager>();
@@ -346,6 +350,7 @@ public static class Scenes
         magnet.duration = 2f;
         magnet.alphaMod = 0.1f;
         magnet.magnetPull = SpriteObj("MagnetPull", magnetObject.transform, 0, 0, 100, 100).transform;
+        magnet.magnetPull.GetComponent<SpriteRenderer>().color = new Color(1f, 1f, 1f, 0f);
         magnet.hitIndicator = SpriteObj("MagnetIndicator", magnetObject.transform, 0, 0, 120, 120).transform;
         magnet.usedSprite = Blank("magnet-used", 100, 100);
         magnet.Smoke = Effect("MagnetSmoke");
@@ -370,6 +375,9 @@ public static class Scenes
         railgun.m_OffscreenArrow = arrow;
         railgun.m_superPosCatTemplate = cats[2];
         railgun.audioClips = new[] { Clip("railgun") };
+        // The camera starts where it sits following the waiting cat, the left boundary holding it.
+        float leftmost = left.transform.position.x + camera.orthographicSize * Screen.width / Screen.height;
+        camera.transform.position = new Vector3(System.Math.Max(railgun.m_StartPosition.position.x, leftmost), 0f, -10f);
 
         GameObject managerObject = new GameObject("GameManager");
         GameManager gameManager = managerObject.AddComponent<GameManager>();
@@ -409,6 +417,7 @@ public static class Scenes
         tutorial.m_Panel = Ui("pnl_tutorial", canvas.transform, -420, 200, 400, 120);
         tutorial.m_CatNameText = Label("txt_cat_name", tutorial.m_Panel, 0, 30, string.Empty);
         tutorial.m_CatDescText = Label("txt_cat_description", tutorial.m_Panel, 0, -20, string.Empty);
+        tutorial.m_DisabledHeightDiff = tutorial.m_CatDescText.rectTransform.rect.height;
         tutorial.m_HelpButton = Btn("btn_help", canvas.transform, -180, 240, tutorial.Toggle, "txt_help", "?");
 
         GameObject screenObject = Obj("WinLossScreen", canvas.transform, 0, 0);

@@ -59,7 +59,7 @@ public class ObjectTests : GameTest
     }
 
     [Fact]
-    public void ABodylessColliderHurtsBySpeedAloneAndAFrozenObjectTakesTwoHundredTimesTheDamage()
+    public void ABodylessColliderHurtsBySpeedAloneAndAFrozenObjectTakesTwoHundredTimesTheDamageAndBreaksFrozen()
     {
         StartGame();
         EnterLevel();
@@ -74,6 +74,8 @@ public class ObjectTests : GameTest
         box.TakeDamage(2.1f, 0.1f);
         Assert.Equal(500f, box.m_DamageModifier);
         Assert.True(box.GetHealth < 0f);
+        Host.Step();
+        Assert.NotNull(GameObject.Find("GlassFrozenBreak(Clone)"));
     }
 
     [Fact]
@@ -108,6 +110,7 @@ public class ObjectTests : GameTest
         Fire(new Vector2(-200f, 60f));
         Assert.True(RunUntil(() => boxes.Count == 1, 3f));
         Host.Step();
+        Assert.Equal("box-points", GameObject.Find("Points(Clone)").GetComponent<SpriteRenderer>().sprite.name);
 
         Kitten[] kittens = Object.FindObjectsOfType<Kitten>();
         Assert.InRange(kittens.Length, 2, 3);
@@ -200,7 +203,7 @@ public class ObjectTests : GameTest
         {
             Assert.True(RunUntil(() => loaded.Count == cat && Object.FindObjectOfType<Railgun>() != null, 6f));
             Host.Run(1.5f);
-            Fire(new Vector2(-500f, -200f));
+            Fire(new Vector2(-100f, -400f));
             Assert.Empty(completed);
         }
 
@@ -257,9 +260,12 @@ public class ObjectTests : GameTest
         Host.Run(0.5f);
         Assert.Equal(0f, metal.velocity.x);
 
+        SpriteRenderer ring = magnet.magnetPull.GetComponent<SpriteRenderer>();
+        Assert.Equal(0f, ring.color.a);
         magnet.WasHit(2f);
         Host.Run(1f);
         Assert.True(metal.velocity.x > 0.5f);
+        Assert.InRange(ring.color.a, 0.1f, 0.9f);
         Assert.Equal(0f, glass.velocity.x);
         Assert.InRange(magnet.magnetPull.localScale.x, 1f, 5f);
         Host.Run(1.2f);

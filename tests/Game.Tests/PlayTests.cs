@@ -54,7 +54,7 @@ public class PlayTests : GameTest
 
         GameObject cat = fired[0].Cats[0];
         Assert.Equal("ClassicCat(Clone)", cat.name);
-        Assert.True(cat.GetComponent<Rigidbody2D>().velocity.x > 10f);
+        Assert.InRange(cat.GetComponent<Rigidbody2D>().velocity.magnitude, 10.5f, 12.5f);
         Assert.Equal(logged + 1, EventLogger.instance.GetLogEventCount<CatFiredLogEvent>());
         Assert.Equal(0.8f, Time.timeScale);
         Assert.NotNull(GameObject.Find("OffscreenArrow(Clone)"));
@@ -213,8 +213,8 @@ public class PlayTests : GameTest
 
         Host.Run(3f);
 
-        Assert.Equal(0f, camera.position.x, 1);
-        Assert.Equal(-16f * 0.9f, layer.position.x - layerAtOverview, 1);
+        Assert.Equal(-3f, camera.position.x, 1);
+        Assert.Equal(-19f * 0.9f, layer.position.x - layerAtOverview, 1);
         Transform offScreen = Object.FindObjectOfType<OffScreenCamera>().transform;
         Events.instance.Raise(new CameraFollowEvent(GameObject.Find("Magnet").transform));
         Host.Step();
@@ -269,7 +269,7 @@ public class PlayTests : GameTest
         Host.Run(1f);
         Assert.Equal(0f, camera.position.y, 3);
         Events.instance.Raise(new IndicatorClickedEvent(GameObject.Find("Chair").transform));
-        Assert.Equal(0f, camera.position.x);
+        Assert.Equal(-3f, camera.position.x);
     }
 
     [Fact]
@@ -403,8 +403,11 @@ public class PlayTests : GameTest
         Assert.Equal("Superposition Cat", Text("txt_cat_name"));
         Assert.Equal("X", Text("txt_help"));
 
+        RectTransform panel = Object.FindObjectOfType<TutorialText>().m_Panel;
+        float expanded = panel.rect.height;
         Host.Press("btn_help");
         Assert.Equal("?", Text("txt_help"));
+        Assert.Equal(expanded - description.rectTransform.rect.height, panel.rect.height);
         Assert.False(description.enabled);
         Events.instance.Raise(new HelpRequested());
         Assert.Equal("X", Text("txt_help"));

@@ -74,6 +74,8 @@ public class BounceTest : MonoBehaviour {
 
     }
 
+
+
     void FixedUpdate () {
         // Contacts are reported again after each physics step, so only the current ones are kept.
         _contactNormals.Clear();

@@ -188,7 +188,7 @@ namespace UnityEngine
                     Vector2 velocityA = bodyA != null ? bodyA.velocity : Vector2.zero, velocityB = bodyB != null ? bodyB.velocity : Vector2.zero;
                     Vector2 point = (Clamp(b.Center, a) + Clamp(a.Center, b)) / 2f;
                     // As in Unity, the messages come after the contact is solved, so a script's velocity stands.
-                    Separate(bodyA, bodyB, normal, depth);
+                    Separate(bodyA, bodyB, velocityA - velocityB, normal, depth);
                     string message = first ? "OnCollisionEnter2D" : "OnCollisionStay2D";
                     Engine.SendToObject(a.gameObject, message, Report(b, velocityA - velocityB, point, normal));
                     Engine.SendToObject(b.gameObject, message, Report(a, velocityB - velocityA, point, -normal));
@@ -215,7 +215,7 @@ namespace UnityEngine
         /// Pushes the bodies apart, shared by mass, and removes the velocity that drives them together; friction
         /// takes the sliding along the surface, by at most 0.4 times that normal impulse, shared the same way.
         /// </summary>
-        static void Separate(Rigidbody2D a, Rigidbody2D b, Vector2 normal, float depth)
+        static void Separate(Rigidbody2D a, Rigidbody2D b, Vector2 relative, Vector2 normal, float depth)
         {
             bool moveA = a != null && a.dynamic, moveB = b != null && b.dynamic;
             if (!moveA && !moveB) return;
@@ -223,7 +223,6 @@ namespace UnityEngine
             float share = inverseA / (inverseA + inverseB);
             if (moveA) a.transform.position += (Vector3)(normal * depth * share);
             if (moveB) b.transform.position -= (Vector3)(normal * depth * (1f - share));
-            Vector2 relative = (a != null ? a.velocity : Vector2.zero) - (b != null ? b.velocity : Vector2.zero);
             float closing = Vector2.Dot(relative, normal);
             if (closing >= 0f) return;
             float impulse = closing / (inverseA + inverseB);

@@ -1,6 +1,7 @@
 // Stand-in for the Unity engine (UnityEngine.dll), which can't run here: plain 2D physics. Bodies
-// fall and fly; colliders are taken as axis-aligned boxes; overlaps send Unity's messages and are
-// then pushed apart, inelastic, with plain Coulomb friction at Unity's default coefficient 0.4.
+// fall and fly; colliders are taken as axis-aligned boxes; overlaps are pushed apart once and their
+// velocities solved 8 times over, as Unity's default, inelastic, with plain Coulomb friction at Unity's
+// default coefficient 0.4; then they send Unity's messages.
 using System;
 using System.Collections.Generic;
 
@@ -160,6 +161,7 @@ namespace UnityEngine
 
             List<Collider2D> colliders = Live<Collider2D>();
             HashSet<KeyValuePair<Collider2D, Collider2D>> touching = new HashSet<KeyValuePair<Collider2D, Collider2D>>();
+            List<Action> solves = new List<Action>(), messages = new List<Action>();
             for (int i = 0; i < colliders.Count; i++)
                 for (int j = i + 1; j < colliders.Count; j++)
                 {
@@ -187,12 +189,18 @@ namespace UnityEngine
                     float depth = Math.Min(overlapX, overlapY);
                     Vector2 velocityA = bodyA != null ? bodyA.velocity : Vector2.zero, velocityB = bodyB != null ? bodyB.velocity : Vector2.zero;
                     Vector2 point = (Clamp(b.Center, a) + Clamp(a.Center, b)) / 2f;
-                    // As in Unity, the messages come after the contact is solved, so a script's velocity stands.
-                    Separate(bodyA, bodyB, velocityA - velocityB, normal, depth);
+                    Separate(bodyA, bodyB, normal, depth);
+                    solves.Add(() => Solve(bodyA, bodyB, normal));
                     string message = first ? "OnCollisionEnter2D" : "OnCollisionStay2D";
-                    Engine.SendToObject(a.gameObject, message, Report(b, velocityA - velocityB, point, normal));
-                    Engine.SendToObject(b.gameObject, message, Report(a, velocityB - velocityA, point, -normal));
+                    messages.Add(() =>
+                    {
+                        Engine.SendToObject(a.gameObject, message, Report(b, velocityA - velocityB, point, normal));
+                        Engine.SendToObject(b.gameObject, message, Report(a, velocityB - velocityA, point, -normal));
+                    });
                 }
+            // As in Unity, stacks settle over repeated solves, and the messages come after them, so a script's velocity stands.
+            for (int i = 0; i < 8; i++) solves.ForEach(solve => solve());
+            messages.ForEach(send => send());
             s_touching = touching;
         }
 
@@ -211,25 +219,31 @@ namespace UnityEngine
             };
         }
 
-        /// <summary>
-        /// Pushes the bodies apart, shared by mass, and removes the velocity that drives them together; friction
-        /// takes the sliding along the surface, by at most 0.4 times that normal impulse, shared the same way.
-        /// </summary>
-        static void Separate(Rigidbody2D a, Rigidbody2D b, Vector2 relative, Vector2 normal, float depth)
+        static float InverseMass(Rigidbody2D body) { return body != null && body.dynamic ? 1f / body.mass : 0f; }
+
+        /// <summary>Pushes the bodies apart, shared by mass.</summary>
+        static void Separate(Rigidbody2D a, Rigidbody2D b, Vector2 normal, float depth)
         {
-            bool moveA = a != null && a.dynamic, moveB = b != null && b.dynamic;
-            if (!moveA && !moveB) return;
-            float inverseA = moveA ? 1f / a.mass : 0f, inverseB = moveB ? 1f / b.mass : 0f;
-            float share = inverseA / (inverseA + inverseB);
-            if (moveA) a.transform.position += (Vector3)(normal * depth * share);
-            if (moveB) b.transform.position -= (Vector3)(normal * depth * (1f - share));
+            float inverseA = InverseMass(a), inverseB = InverseMass(b);
+            if (inverseA > 0f) a.transform.position += (Vector3)(normal * depth * inverseA / (inverseA + inverseB));
+            if (inverseB > 0f) b.transform.position -= (Vector3)(normal * depth * inverseB / (inverseA + inverseB));
+        }
+
+        /// <summary>
+        /// Removes the velocity that drives the bodies together now, shared by mass; friction takes the sliding
+        /// along the surface, by at most 0.4 times that normal impulse, shared the same way.
+        /// </summary>
+        static void Solve(Rigidbody2D a, Rigidbody2D b, Vector2 normal)
+        {
+            float inverseA = InverseMass(a), inverseB = InverseMass(b);
+            Vector2 relative = (a != null ? a.velocity : Vector2.zero) - (b != null ? b.velocity : Vector2.zero);
             float closing = Vector2.Dot(relative, normal);
-            if (closing >= 0f) return;
+            if (inverseA + inverseB == 0f || closing >= 0f) return;
             float impulse = closing / (inverseA + inverseB);
             Vector2 tangent = new Vector2(-normal.y, normal.x);
             float friction = Mathf.Clamp(Vector2.Dot(relative, tangent) / (inverseA + inverseB), 0.4f * impulse, -0.4f * impulse);
-            if (moveA) a.velocity -= (normal * impulse + tangent * friction) * inverseA;
-            if (moveB) b.velocity += (normal * impulse + tangent * friction) * inverseB;
+            if (inverseA > 0f) a.velocity -= (normal * impulse + tangent * friction) * inverseA;
+            if (inverseB > 0f) b.velocity += (normal * impulse + tangent * friction) * inverseB;
         }
     }
 }

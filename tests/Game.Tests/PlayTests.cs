@@ -109,12 +109,21 @@ public class PlayTests : GameTest
         Assert.True(RunUntil(() => contacts.Count > 0, 3f));
         Assert.Equal(1f, Time.timeScale);
         Assert.Equal("PhotonCat(Clone)", loaded[0].NewCat.name);
+        // A copy of it, which has hit something too, set down at rest on the metal block comes to rest there; the block stays.
+        Transform metal = GameObject.Find("MetalBlock").transform;
+        Vector3 standing = metal.position;
+        BaseCat onPiece = ((GameObject)Object.Instantiate(cat, standing + new Vector3(0f, 1.45f, 0f), Quaternion.identity)).GetComponent<BaseCat>();
+        onPiece.m_catState = BaseCat.CatState.Contact;
+        onPiece.GetComponent<Rigidbody2D>().velocity = Vector2.zero;
         Assert.True(RunUntil(() => stopped.Count > 0, 3f));
+        Assert.Same(onPiece.gameObject, stopped[0].Cat);
+        Assert.True(Vector3.Distance(standing, metal.position) < 0.01f);
+        Assert.True(RunUntil(() => stopped.Count > 1, 3f));
         Assert.InRange(cat.transform.position.x, 0f, 30f);
         Host.Step();
 
         Assert.Single(contacts);
-        Assert.Same(cat, stopped[0].Cat);
+        Assert.Same(cat, stopped[1].Cat);
         Assert.False(cat);
         Assert.NotNull(GameObject.Find("Dust(Clone)"));
     }

@@ -1,7 +1,8 @@
 // Stand-in for the Unity engine (UnityEngine.dll), which can't run here: plain 2D physics. Bodies
 // fall and fly; colliders are taken as axis-aligned boxes; overlaps are pushed apart once and their
 // velocities solved 8 times over, as Unity's default, inelastic, with plain Coulomb friction at Unity's
-// default coefficient 0.4; then they send Unity's messages.
+// default coefficient 0.4, each pair starting from the impulses it ended the last step with; then they
+// send Unity's messages.
 using System;
 using System.Collections.Generic;
 
@@ -126,7 +127,15 @@ namespace UnityEngine
     {
         public static Vector2 gravity = new Vector2(0f, -9.81f);
 
-        static HashSet<KeyValuePair<Collider2D, Collider2D>> s_touching = new HashSet<KeyValuePair<Collider2D, Collider2D>>();
+        /// <summary>A touching pair's bodies, normal and the total impulses of its solve, kept for the next step.</summary>
+        sealed class Contact
+        {
+            public Rigidbody2D a, b;
+            public Vector2 normal;
+            public float normalImpulse, frictionImpulse;
+        }
+
+        static Dictionary<KeyValuePair<Collider2D, Collider2D>, Contact> s_touching = new Dictionary<KeyValuePair<Collider2D, Collider2D>, Contact>();
 
         static List<T> Live<T>() where T : Component
         {
@@ -160,8 +169,9 @@ namespace UnityEngine
             }
 
             List<Collider2D> colliders = Live<Collider2D>();
-            HashSet<KeyValuePair<Collider2D, Collider2D>> touching = new HashSet<KeyValuePair<Collider2D, Collider2D>>();
-            List<Action> solves = new List<Action>(), messages = new List<Action>();
+            Dictionary<KeyValuePair<Collider2D, Collider2D>, Contact> touching = new Dictionary<KeyValuePair<Collider2D, Collider2D>, Contact>();
+            List<Contact> contacts = new List<Contact>();
+            List<Action> messages = new List<Action>();
             for (int i = 0; i < colliders.Count; i++)
                 for (int j = i + 1; j < colliders.Count; j++)
                 {
@@ -174,10 +184,11 @@ namespace UnityEngine
                     if (overlapX <= 0f || overlapY <= 0f) continue;
 
                     KeyValuePair<Collider2D, Collider2D> pair = new KeyValuePair<Collider2D, Collider2D>(a, b);
-                    bool first = !s_touching.Contains(pair);
-                    touching.Add(pair);
+                    Contact last;
+                    bool first = !s_touching.TryGetValue(pair, out last);
                     if (a.isTrigger || b.isTrigger)
                     {
+                        touching[pair] = null;
                         if (!first) continue;
                         Engine.SendToObject(a.gameObject, "OnTriggerEnter2D", b);
                         Engine.SendToObject(b.gameObject, "OnTriggerEnter2D", a);
@@ -190,7 +201,10 @@ namespace UnityEngine
                     Vector2 velocityA = bodyA != null ? bodyA.velocity : Vector2.zero, velocityB = bodyB != null ? bodyB.velocity : Vector2.zero;
                     Vector2 point = (Clamp(b.Center, a) + Clamp(a.Center, b)) / 2f;
                     Separate(bodyA, bodyB, normal, depth);
-                    solves.Add(() => Solve(bodyA, bodyB, normal));
+                    Contact contact = last != null && last.normal == normal ? last : new Contact { normal = normal };
+                    contact.a = bodyA;
+                    contact.b = bodyB;
+                    contacts.Add(touching[pair] = contact);
                     string message = first ? "OnCollisionEnter2D" : "OnCollisionStay2D";
                     messages.Add(() =>
                     {
@@ -198,8 +212,9 @@ namespace UnityEngine
                         Engine.SendToObject(b.gameObject, message, Report(a, velocityB - velocityA, point, -normal));
                     });
                 }
-            // As in Unity, stacks settle over repeated solves, and the messages come after them, so a script's velocity stands.
-            for (int i = 0; i < 8; i++) solves.ForEach(solve => solve());
+            // As in Unity, stacks settle over repeated solves from the last step's impulses, and the messages come after them, so a script's velocity stands.
+            contacts.ForEach(c => Apply(c, c.normalImpulse, c.frictionImpulse));
+            for (int i = 0; i < 8; i++) contacts.ForEach(Solve);
             messages.ForEach(send => send());
             s_touching = touching;
         }
@@ -230,20 +245,28 @@ namespace UnityEngine
         }
 
         /// <summary>
-        /// Removes the velocity that drives the bodies together now, shared by mass; friction takes the sliding
-        /// along the surface, by at most 0.4 times that normal impulse, shared the same way.
+        /// Takes away the velocity that drives the bodies together now, shared by mass, keeping the pair's total
+        /// normal impulse at or above 0; friction takes the sliding along the surface, its total within 0.4 times that.
         /// </summary>
-        static void Solve(Rigidbody2D a, Rigidbody2D b, Vector2 normal)
+        static void Solve(Contact c)
         {
-            float inverseA = InverseMass(a), inverseB = InverseMass(b);
-            Vector2 relative = (a != null ? a.velocity : Vector2.zero) - (b != null ? b.velocity : Vector2.zero);
-            float closing = Vector2.Dot(relative, normal);
-            if (inverseA + inverseB == 0f || closing >= 0f) return;
-            float impulse = closing / (inverseA + inverseB);
-            Vector2 tangent = new Vector2(-normal.y, normal.x);
-            float friction = Mathf.Clamp(Vector2.Dot(relative, tangent) / (inverseA + inverseB), 0.4f * impulse, -0.4f * impulse);
-            if (inverseA > 0f) a.velocity -= (normal * impulse + tangent * friction) * inverseA;
-            if (inverseB > 0f) b.velocity += (normal * impulse + tangent * friction) * inverseB;
+            float inverse = InverseMass(c.a) + InverseMass(c.b);
+            if (inverse == 0f) return;
+            Vector2 relative = (c.a != null ? c.a.velocity : Vector2.zero) - (c.b != null ? c.b.velocity : Vector2.zero);
+            Vector2 tangent = new Vector2(-c.normal.y, c.normal.x);
+            float normalImpulse = Math.Max(c.normalImpulse - Vector2.Dot(relative, c.normal) / inverse, 0f);
+            float frictionImpulse = Mathf.Clamp(c.frictionImpulse - Vector2.Dot(relative, tangent) / inverse, -0.4f * normalImpulse, 0.4f * normalImpulse);
+            Apply(c, normalImpulse - c.normalImpulse, frictionImpulse - c.frictionImpulse);
+            c.normalImpulse = normalImpulse;
+            c.frictionImpulse = frictionImpulse;
+        }
+
+        /// <summary>Gives a the impulse along the normal and the surface, and b the opposite.</summary>
+        static void Apply(Contact c, float normalImpulse, float frictionImpulse)
+        {
+            Vector2 impulse = c.normal * normalImpulse + new Vector2(-c.normal.y, c.normal.x) * frictionImpulse;
+            if (InverseMass(c.a) > 0f) c.a.velocity += impulse * InverseMass(c.a);
+            if (InverseMass(c.b) > 0f) c.b.velocity -= impulse * InverseMass(c.b);
         }
     }
 }

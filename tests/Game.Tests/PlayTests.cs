@@ -126,6 +126,16 @@ public class PlayTests : GameTest
         Assert.Same(cat, stopped[1].Cat);
         Assert.False(cat);
         Assert.NotNull(GameObject.Find("Dust(Clone)"));
+
+        // Three cats in flight, one on top of the next, dropped together onto the floor from 0.2 above it, all stop.
+        GameObject queued = CatNamed("SuperpositionCat").gameObject;
+        for (int i = 0; i < 3; i++)
+        {
+            BaseCat stacked = ((GameObject)Object.Instantiate(queued, new Vector3(25f, -2.8f + i, 0f), Quaternion.identity)).GetComponent<BaseCat>();
+            stacked.m_catState = BaseCat.CatState.InAir;
+            stacked.GetComponent<Rigidbody2D>().velocity = Vector2.zero;
+        }
+        Assert.True(RunUntil(() => stopped.Count == 5, 5f));
     }
 
     [Fact]

@@ -346,5 +346,5 @@ public class BaseCat : MonoBehaviour {
 	private float inAirTime = 0f;
 	private bool up = false;
 
-	private Vector3 lastVelocity;
+	protected Vector3 lastVelocity;
 }

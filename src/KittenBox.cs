@@ -35,8 +35,9 @@ public class Kitten : MonoBehaviour, IPooledObject
 	    if (!hitGround)
         {
             Vector3 diff = groundPosition - transform.position;
-            // Only the vertical gap is checked; landing counts within 0.1 units.
-            if (Mathf.Abs(diff.y) < 0.1f)
+            // Only the vertical gap is checked; landing counts from 0.1 units above ground height,
+            // so a step that passes below it lands too.
+            if (diff.y > -0.1f)
             {
                 hitGround = true;
             }
@@ -72,11 +73,12 @@ public class Kitten : MonoBehaviour, IPooledObject
         groundPosition = KittenManager.GroundPosition;
         sidePosition = KittenManager.SidePosition;
         curJumpSpeed = Random.Range(jumpSpeedMin, jumpSpeedMax);
+        curFallSpeed = fallSpeed;
         transform.GetComponent<Animator>().Play("kitten-idle", -1, Random.Range(0f, 1f));
         // A 180-degree turn around y mirrors the kitten's facing.
         transform.eulerAngles = new Vector3(0f, 180f, 0f);
         _audioSource.PlayDelayed(Random.Range(0f, 1.7f));
-        // Resetting this lets a reused kitten fall again.
+        // Resetting this and the fall speed lets a reused kitten fall again from the start.
         hitGround = false;
     }
 

@@ -212,8 +212,7 @@ public class MaterialManager : MonoBehaviour {
                 retScore *= 8;
                 break;
             case MaterialSize.ONE_X_ONE:
-                // Unlike mass, a 1x1 piece scores double its base, the same as a 2x1 piece.
-                retScore *= 2;
+                retScore *= 1;
                 break;
         }
         return retScore;
@@ -230,8 +229,8 @@ public class MaterialManager : MonoBehaviour {
     {
         int score = GetScore(type, size);
         int option = 0;
-        // Scores are grouped into five indicator slots by upper bound; any score above 800 falls
-        // through to slot 0, the same as the lowest band.
+        // Scores are grouped into five indicator slots by upper bound; any score above 500 takes
+        // the highest slot.
         if (score <= 100)
         {
             option = 0;
@@ -248,7 +247,7 @@ public class MaterialManager : MonoBehaviour {
         {
             option = 3;
         }
-        else if (score <= 800)
+        else
         {
             option = 4;
         }

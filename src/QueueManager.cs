@@ -54,7 +54,8 @@ public class QueueManager : MonoBehaviour
             for (int i = movingCats.Count - 1; i >= 0; i--)
             {
                 Vector3 posn = movingCats[i].transform.position;
-                if (Mathf.Abs(posn.x - endPoints[i].x) <= 0.1)
+                // A cat that steps past its end point in one frame has arrived too.
+                if (endPoints[i].x - posn.x <= 0.1)
                 {
                     movingCats.Remove(movingCats[i]);
                     endPoints.Remove(endPoints[i]);

@@ -46,7 +46,7 @@ public class ScoreGoal : MonoBehaviour {
             ScoreAnimator.SetTrigger("ScoreChanged");
         }
         
-        if (score > minScore && numBoxes >= boxGoal) {
+        if (score >= minScore && numBoxes >= boxGoal) {
             GoalCompleted = true;
         }
     }

@@ -54,18 +54,16 @@ public class TranslationManager : MonoBehaviour {
 		//sample www.url file.com/api/version
 		//sample www.text { "version": 0.1 }
 		JSONObject json = new JSONObject(www.text);
-		// The whole JSON object is turned into text and its quotes are stripped before parsing, so
-		// this only works while the response holds nothing but a single number.
-		server_language_version = float.Parse(Clean(json.ToString()));
+		// The version is read from the object's "version" field, or from the whole response when
+		// it holds nothing but a single number.
+		JSONObject version = json.GetField("version");
+		server_language_version = float.Parse(Clean((version != null ? version : json).ToString()));
 
 		language_version = PlayerPrefs.GetFloat(PREF_VERSION, 0.0f);
 
         debug("language version: " + language_version);
 
         if (server_language_version != language_version || TMP_FORCE_DOWNLOAD) {
-            // The new version is stored before the download finishes, so if GetVersion fails
-            // partway the next start will see matching versions and will not fetch again.
-            PlayerPrefs.SetFloat(PREF_VERSION, server_language_version);
 			StartCoroutine(GetVersion(server_language_version));
         } else {
             GetCurrentLanguage();
@@ -101,6 +99,10 @@ public class TranslationManager : MonoBehaviour {
             // translations node.
             SaveLanguageData(language, json.GetField(NODE_TRANSLATIONS).GetField(language));
         }
+
+        // The version is stored only once its release is saved, so a download that fails partway
+        // is fetched again on the next start.
+        PlayerPrefs.SetFloat(PREF_VERSION, version);
 
         // Update UI if language files already exist or use default language - otherwise don't change Language
         GetCurrentLanguage();
@@ -155,6 +157,11 @@ public class TranslationManager : MonoBehaviour {
     IEnumerator SaveImage(string key, string url, string language) {
         WWW www = new WWW (url);
 		yield return www;
+
+        // A failed download writes nothing, so no error body is saved as the image.
+        if (!string.IsNullOrEmpty(www.error)) {
+            yield break;
+        }
 
         string image_path = PATH_LANGUAGES + language + "/images";
 
@@ -279,15 +286,19 @@ public class TranslationManager : MonoBehaviour {
         // translation gets the placeholder.
         string type = translation_strings.GetField(key).GetField("type").ToString();
         string return_str = string.Empty;
-        return_str = Clean( translation_strings.GetField(key).GetField("translation").ToString() );
+        return_str = translation_strings.GetField(key).GetField("translation").ToString();
+        // Only the enclosing quotes are stripped; escaped quotes inside the text are kept.
+        if (return_str.StartsWith("\"")) {
+            return_str = return_str.Substring(1, return_str.Length - 2);
+        }
 
         if (return_str == string.Empty)
         {
             return_str = "[translation not found]";
         }
 
-        // Quotes are stripped first and escapes resolved after, so escaped sequences such as \n in
-        // the stored text become real characters.
+        // The enclosing quotes are stripped first and escapes resolved after, so escaped sequences
+        // such as \n or \" in the stored text become real characters.
         return Regex.Unescape(return_str);
     }
 
@@ -355,7 +366,10 @@ public class TranslationManager : MonoBehaviour {
 
     public void UpdateStrings() {
         // Only scene objects named "translate:" followed by a phrase key are updated, and each
-        // must have a Text in its children.
+        // must have a Text in its children. Without a loaded language file nothing is updated.
+        if (translation_strings == null) {
+            return;
+        }
         for (int i = 0; i < translation_strings.keys.Count; i++) {
             string key = translation_strings.keys[i];
             GameObject gameObject = GameObject.Find("translate:" + key);

@@ -55,6 +55,8 @@ public class TutorialText : MonoBehaviour {
 		
 		if (SceneManager.Instance.IsRetry)
 		{
+			// The panel is laid out collapsed, so it is expanded first and collapses only once.
+			Enable();
 			Disable(true);
 		}
 		else

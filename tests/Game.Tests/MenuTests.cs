@@ -1,5 +1,10 @@
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Http;
+using System.Threading;
+using Microsoft.AspNetCore.Builder;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -32,7 +37,7 @@ public class MenuTests : GameTest
     public void AMatchingVersionUsesTheSavedFilesAndAnUnknownLanguageFallsBackToEnglish()
     {
         StartGame();
-        File.WriteAllText(Languages("EN.json"), File.ReadAllText(Languages("EN.json")).Replace("\"Play\"", "\"Go\""));
+        File.WriteAllText(Languages("EN.json"), File.ReadAllText(Languages("EN.json")).Replace("\"Play\"", "\"\\\"Go\\\"\""));
         PlayerPrefs.SetString("language", "DE");
         Host.Reset();
         Host.SetDataPath(DataPath);
@@ -40,9 +45,52 @@ public class MenuTests : GameTest
 
         StartGame();
 
-        Assert.Equal("Go", Text("translate:play"));
+        Assert.Equal("\"Go\"", Text("translate:play"));
         Assert.Equal("EN", PlayerPrefs.GetString("language", string.Empty));
         Assert.Equal(256f, GameObject.FindWithTag("MenuLogo").GetComponent<SpriteRenderer>().sprite.rect.width);
+    }
+
+    /// <summary>Starts again from the loader, the game's host name reaching a server that answers /version with this object.</summary>
+    void RestartWithVersion(string version, bool opens)
+    {
+        Host.Reset();
+        Host.SetDataPath(DataPath);
+        Scenes.Register();
+        IWebProxy served = HttpClient.DefaultProxy;
+        WebApplication server = WebApplication.Create();
+        server.Urls.Add("http://127.0.0.1:0");
+        server.MapGet("/version", () => "{\"version\": " + version + "}");
+        server.MapGet("/releases/2", () => "{\"details\":");
+        server.StartAsync().Wait();
+        HttpClient.DefaultProxy = new WebProxy(server.Urls.First());
+        try
+        {
+            if (opens) StartGame();
+            else
+            {
+                Application.LoadLevel(0);
+                RunUntil(() => { Thread.Sleep(1); return false; }, 10f);
+            }
+        }
+        finally
+        {
+            HttpClient.DefaultProxy = served;
+            server.StopAsync().Wait();
+        }
+    }
+
+    [Fact]
+    public void AVersionObjectIsReadAFailedReleaseIsFetchedAgainAndMissingFilesStillOpenTheMenu()
+    {
+        StartGame();
+        RestartWithVersion("1", true);
+        Assert.Equal("Play", Text("translate:play"));
+
+        RestartWithVersion("2", false);
+        Assert.Equal(1f, PlayerPrefs.GetFloat("language_version", 0f));
+
+        Directory.Delete(Path.Combine(DataPath, "languages"), true);
+        RestartWithVersion("1", true);
     }
 
     [Fact]

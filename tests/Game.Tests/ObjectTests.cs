@@ -118,6 +118,13 @@ public class ObjectTests : GameTest
         Assert.Equal("Score: 1000", Text("txt_score"));
         Assert.True(RunUntil(() => System.Array.TrueForAll(kittens, k => !k.gameObject.activeSelf), 15f));
         Assert.Equal(-12f, kittens[0].transform.position.x, 0);
+        // A reused kitten falls from its fallSpeed again, and one whose step passes the ground lands there.
+        foreach (Kitten k in kittens) { k.fallSpeed = 30f; k.maxFallSpeed = 30f; k.fallSpeedRate = 0f; }
+        Vector3 high = KittenManager.GroundPosition + Vector3.up * 0.75f;
+        GameObject fast = PoolingManager.Instance.GetPooledObject(PooledObject.ObjectType.KITTEN, high);
+        Host.Step();
+        Assert.Equal(high.y - 0.5f, fast.transform.position.y, 3);
+        Assert.True(RunUntil(() => !fast.activeSelf, 15f));
 
         Named<KittenBox>("KittenBox_2").TakeDamage(10f, 1f);
         Assert.Equal("2/2", Text("txt_goal"));
@@ -350,7 +357,11 @@ public class ObjectTests : GameTest
         Assert.Equal(400, metal.score);
         Assert.Equal("points-2", metal.DestructSprite.name);
         Assert.Equal("metal-impact", metal.audioImpact.name);
-        Assert.Equal(100, Named<LevelObject>("GlassBlock").score);
+        LevelObject glass = Named<LevelObject>("GlassBlock");
+        Assert.Equal(100, glass.score);
+        glass.m_MaterialSize = MaterialManager.MaterialSize.ONE_X_ONE;
+        Object.FindObjectOfType<MaterialManager>().UpdateAllLevelObjects();
+        Assert.Equal(50, glass.score);
         Assert.Equal("KittenBox_1", Named<SpriteRenderer>("KittenBox_1").sprite.name);
     }
 

@@ -100,6 +100,11 @@ public class PlayTests : GameTest
         List<CatMadeFirstContactEvent> contacts = Heard<CatMadeFirstContactEvent>();
         List<NewCatEvent> loaded = Heard<NewCatEvent>();
         List<CatStoppedMovingEvent> stopped = Heard<CatStoppedMovingEvent>();
+        // Queued cats slide up half a unit a frame, as in a frame hitch, past their end points.
+        QueueManager queueManager = Object.FindObjectOfType<QueueManager>();
+        queueManager.moveSpeed = 30f;
+        Transform last = queueManager.remainingCats[1].transform;
+        float ahead = queueManager.remainingCats[0].transform.position.x;
         GameObject cat = Fire(new Vector2(-300f, 0f))[0].Cats[0];
         Host.Run(0.2f);
         Vector2 velocity = cat.GetComponent<Rigidbody2D>().velocity;
@@ -136,6 +141,7 @@ public class PlayTests : GameTest
             stacked.GetComponent<Rigidbody2D>().velocity = Vector2.zero;
         }
         Assert.True(RunUntil(() => stopped.Count == 5, 5f));
+        Assert.InRange(last.position.x, ahead - 0.1f, ahead + 0.5f);
     }
 
     [Fact]

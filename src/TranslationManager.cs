@@ -281,9 +281,13 @@ public class TranslationManager : MonoBehaviour {
     }
 
 	public string Translate(string key) {
+        // Without a loaded language file every key gets the placeholder.
+        if (translation_strings == null) {
+            return "[translation not found]";
+        }
 
         // Throws if the key or its "type" field is missing from the loaded phrases; only an empty
-        // translation gets the placeholder.
+        // translation among the loaded phrases gets the placeholder.
         string type = translation_strings.GetField(key).GetField("type").ToString();
         string return_str = string.Empty;
         return_str = translation_strings.GetField(key).GetField("translation").ToString();

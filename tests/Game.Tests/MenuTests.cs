@@ -91,6 +91,7 @@ public class MenuTests : GameTest
 
         Directory.Delete(Path.Combine(DataPath, "languages"), true);
         RestartWithVersion("1", true);
+        Assert.Equal("[translation not found]", TranslationManager.instance.Translate("play"));
     }
 
     [Fact]

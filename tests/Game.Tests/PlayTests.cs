@@ -96,12 +96,11 @@ public class PlayTests : GameTest
     public void TheCatTurnsAlongItsFlightContactsOnceLoadsTheNextCatAndComesToRestOnTheFloor()
     {
         StartGame();
-        EnterLevel();
+        QueueManager queueManager = EnterLevel().GetComponent<QueueManager>();
         List<CatMadeFirstContactEvent> contacts = Heard<CatMadeFirstContactEvent>();
         List<NewCatEvent> loaded = Heard<NewCatEvent>();
         List<CatStoppedMovingEvent> stopped = Heard<CatStoppedMovingEvent>();
         // Queued cats slide up half a unit a frame, as in a frame hitch, past their end points.
-        QueueManager queueManager = Object.FindObjectOfType<QueueManager>();
         queueManager.moveSpeed = 30f;
         Transform last = queueManager.remainingCats[1].transform;
         float ahead = queueManager.remainingCats[0].transform.position.x;

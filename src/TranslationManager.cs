@@ -158,11 +158,6 @@ public class TranslationManager : MonoBehaviour {
         WWW www = new WWW (url);
 		yield return www;
 
-        // A failed download writes nothing, so no error body is saved as the image.
-        if (!string.IsNullOrEmpty(www.error)) {
-            yield break;
-        }
-
         string image_path = PATH_LANGUAGES + language + "/images";
 
         Debug.Log("url: " + url);

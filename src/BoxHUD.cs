@@ -89,10 +89,9 @@ public class BoxHUD : MonoBehaviour
 		
 		//bounce open / closed options menu
 		Vector2 currScale = m_optionsPanelRect.anchorMax;
-		// Damped spring on anchorMax.y toward the target; 18.849556 is 6π (three full
-		// oscillations' angular frequency per second) with damping 0.7, giving a slight overshoot
-		// bounce.
-		Springy.Spring(ref currScale.y, ref m_optionsVelocity, m_optionsTarget, 0.7f, 18.849556f, Time.deltaTime);
+		// Damped spring on anchorMax.y toward the target; 6π is three full oscillations' angular
+		// frequency per second, and damping 0.7 gives a slight overshoot bounce.
+		Springy.Spring(ref currScale.y, ref m_optionsVelocity, m_optionsTarget, 0.7f, 6.0f * Mathf.PI, Time.deltaTime);
 		m_optionsPanelRect.anchorMax = currScale;
 	}
 	

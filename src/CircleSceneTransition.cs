@@ -45,7 +45,7 @@ public class CircleSceneTransition : SceneTransition {
 	
 	void DoTransition(){
 		// Spring with angular frequency π and damping 0.6, a slower settle than the options panel.
-		Springy.Spring(ref m_currCutoff, ref m_velocity, TransitionIn ? 1 : 0, 0.6f, 3.1415927f, Time.deltaTime);
+		Springy.Spring(ref m_currCutoff, ref m_velocity, TransitionIn ? 1 : 0, 0.6f, Mathf.PI, Time.deltaTime);
 		m_spriteRenderer.material.SetFloat("_CutOff", m_currCutoff);
 		
 		// Within 0.01 of the target the value is snapped exactly, since the spring only approaches

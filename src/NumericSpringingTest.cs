@@ -45,8 +45,8 @@ public class NumericSpringingTest : MonoBehaviour {
 
     void SpringIt(ref float value)
     {
-        // Damping ratio 0.23 is under 1, so moves overshoot and ring; 25.132742 equals 8π rad/s.
-        Springy.Spring(ref value, ref m_velocity, m_target, 0.23f, 25.132742f, Time.deltaTime);
+        // Damping ratio 0.23 is under 1, so moves overshoot and ring; the frequency is 8π rad/s.
+        Springy.Spring(ref value, ref m_velocity, m_target, 0.23f, 8.0f * Mathf.PI, Time.deltaTime);
     }
 
     void UpdateRotate()

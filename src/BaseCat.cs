@@ -265,7 +265,7 @@ public class BaseCat : MonoBehaviour {
 		// When picking off a level object
 
 		// Put the velocity back toward the last frame's velocity a bit
-		m_rigidbody.velocity = (Vector2)lastVelocity * 0.8f;
+		m_rigidbody.velocity = lastVelocity * 0.8f;
 		lastVelocity = m_rigidbody.velocity;
 	}
 

@@ -34,11 +34,11 @@ public class BounceTest : MonoBehaviour {
         // Rigidbodyコンポーネント
         _rigidbody = transform.GetComponent<Rigidbody2D>();
         // Direction is normalized, so (1,1,0) at 100 gives speed 100 at 45 degrees.
-        _rigidbody.velocity = (Vector2)(InitialDirection.normalized * InitialForce);
+        _rigidbody.velocity = InitialDirection.normalized * InitialForce;
 
         // 初期向き
-        _rudderDirection = (Vector2)InitialDirection.normalized;
-        _targetRudderDirection = (Vector2)InitialDirection.normalized;
+        _rudderDirection = InitialDirection.normalized;
+        _targetRudderDirection = InitialDirection.normalized;
 
         // Collisionリスト
         _contactNormals = new List<ContactNormal>();

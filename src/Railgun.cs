@@ -228,7 +228,7 @@ public class Railgun : MonoBehaviour {
 
 			Rigidbody2D cat = m_fireableCat.FireCat.GetComponent<Rigidbody2D>();
 
-			Vector3 catVelocity = (Vector3)m_fireableCat.CatFireVector * (m_LaunchPower * m_fireableCat.StretchPercent);
+			Vector3 catVelocity = m_fireableCat.CatFireVector * (m_LaunchPower * m_fireableCat.StretchPercent);
 
 			// disables gravity for photon cats
 			cat.gravityScale = 1;
@@ -254,7 +254,7 @@ public class Railgun : MonoBehaviour {
 				bool switcher = false;
 
 				for (int i = 1; i <= superPosCount; i++) {
-					GameObject cat2 = ((GameObject)Instantiate(m_superPosCatTemplate, m_fireableCat.FireCat.transform.position, transform.rotation));
+					GameObject cat2 = (GameObject)Instantiate(m_superPosCatTemplate, m_fireableCat.FireCat.transform.position, transform.rotation);
 
 					EnableCat(cat2.gameObject);
 

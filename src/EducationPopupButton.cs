@@ -45,11 +45,9 @@ public class EducationPopupButton : MonoBehaviour {
 	}
 	
 	private Canvas findCanvas(Transform t){
-		Canvas c = null;
-		
 		// GetComponentInParent already searches up the hierarchy, so the recursion only repeats
 		// that search.
-		c = t.GetComponentInParent<Canvas>();
+		Canvas c = t.GetComponentInParent<Canvas>();
 		if(c == null){
 			if(t.parent != null){
 				c = findCanvas(t.parent);

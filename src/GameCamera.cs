@@ -105,7 +105,7 @@ public partial class GameCamera : MonoBehaviour {
                 float frameVelocity = Mathf.Lerp(scrollVelocity, 0, t);
 
                 // Move, but remember to use delta so it moves mouse distance not based on time!
-                m_cameraDragSpeed = ((Vector3)scrollDirection.normalized * (frameVelocity * 0.5f) * Time.deltaTime).x;
+                m_cameraDragSpeed = (scrollDirection.normalized * (frameVelocity * 0.5f) * Time.deltaTime).x;
                 m_cameraDragSpeed = Mathf.Clamp(m_cameraDragSpeed, -100, 100);
                 if (m_input.UseTouch) {
                     // Touch drags move the camera against the finger so the world follows the
@@ -121,13 +121,9 @@ public partial class GameCamera : MonoBehaviour {
             }
 		    else if (m_input.Moved)
 		    {
-			    Vector2 avgVelocity = (Vector2)m_input.DeltaPosition;
+			    Vector2 avgVelocity = m_input.DeltaPosition;
 
-                float avgSpeed = 0.0f;
-
-                avgSpeed = avgVelocity.x * moveSensitivityX * Time.deltaTime;
-
-                m_cameraDragSpeed = avgSpeed;
+                m_cameraDragSpeed = avgVelocity.x * moveSensitivityX * Time.deltaTime;
                 m_cameraDragSpeed = Mathf.Clamp(m_cameraDragSpeed, -100, 100);
                 if (m_input.UseTouch) {
                     m_cameraDragSpeed *= -1;

@@ -70,8 +70,7 @@ public class LanguagePanel : MonoBehaviour {
             Texture2D spriteTexture = new Texture2D(2, 2);
             spriteTexture.LoadImage(fileData);
 
-            Sprite newSprite = new Sprite();
-            newSprite = Sprite.Create(spriteTexture, new Rect(0, 0, spriteTexture.width, spriteTexture.height), new Vector2(0, 0), spriteRenderer.sprite.pixelsPerUnit);
+            Sprite newSprite = Sprite.Create(spriteTexture, new Rect(0, 0, spriteTexture.width, spriteTexture.height), new Vector2(0, 0), spriteRenderer.sprite.pixelsPerUnit);
             spriteRenderer.sprite = newSprite;
         }
     }
@@ -84,8 +83,7 @@ public class LanguagePanel : MonoBehaviour {
             Texture2D spriteTexture = new Texture2D(2, 2);
             spriteTexture.LoadImage(fileData);
 
-            Sprite newSprite = new Sprite();
-            newSprite = Sprite.Create(spriteTexture, new Rect(0, 0, spriteTexture.width, spriteTexture.height), new Vector2(0, 0), image_object.sprite.pixelsPerUnit);
+            Sprite newSprite = Sprite.Create(spriteTexture, new Rect(0, 0, spriteTexture.width, spriteTexture.height), new Vector2(0, 0), image_object.sprite.pixelsPerUnit);
             image_object.sprite = newSprite;
         }
     }

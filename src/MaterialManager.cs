@@ -135,11 +135,9 @@ public class MaterialManager : MonoBehaviour {
 	[ExecuteInEditMode]
 	public static MaterialManager GetMaterialManager()
 	{
-        MaterialManager manager = null;
         // Finds whichever manager Unity returns first and returns null when none is in the scene;
         // it searches the scene on every call.
-        manager = (MaterialManager)FindObjectOfType(typeof(MaterialManager));
-		return manager;
+        return (MaterialManager)FindObjectOfType(typeof(MaterialManager));
 	}
 
 	[ExecuteInEditMode]

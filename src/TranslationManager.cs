@@ -284,8 +284,7 @@ public class TranslationManager : MonoBehaviour {
         // Throws if the key or its "type" field is missing from the loaded phrases; only an empty
         // translation among the loaded phrases gets the placeholder.
         string type = translation_strings.GetField(key).GetField("type").ToString();
-        string return_str = string.Empty;
-        return_str = translation_strings.GetField(key).GetField("translation").ToString();
+        string return_str = translation_strings.GetField(key).GetField("translation").ToString();
         // Only the enclosing quotes are stripped; escaped quotes inside the text are kept.
         if (return_str.StartsWith("\"")) {
             return_str = return_str.Substring(1, return_str.Length - 2);

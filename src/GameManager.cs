@@ -38,7 +38,7 @@ public class GameManager : MonoBehaviour
     private void OnDestroy()
     {
         Events.instance.RemoveListener<CatapultFiredEvent>(CatFired);
-        Events.instance.RemoveListener<CatMadeFirstContactEvent>(CatMadeConact);
+        Events.instance.RemoveListener<CatMadeFirstContactEvent>(CatMadeContact);
         Events.instance.RemoveListener<CatStoppedMovingEvent>(CatStopped);
     }
 
@@ -52,7 +52,7 @@ public class GameManager : MonoBehaviour
         #region EVENTS
 
         Events.instance.AddListener<CatapultFiredEvent>(CatFired);
-        Events.instance.AddListener<CatMadeFirstContactEvent>(CatMadeConact);
+        Events.instance.AddListener<CatMadeFirstContactEvent>(CatMadeContact);
         Events.instance.AddListener<CatStoppedMovingEvent>(CatStopped);
 
         #endregion 
@@ -121,7 +121,7 @@ public class GameManager : MonoBehaviour
         bonusScore -= 1000;
     }
 
-    private void CatMadeConact(CatMadeFirstContactEvent e)
+    private void CatMadeContact(CatMadeFirstContactEvent e)
     {
         // Only the first contact of a cat in flight counts. Contacts while ready or after game
         // over are ignored.
@@ -168,7 +168,7 @@ public class GameManager : MonoBehaviour
             GameObject launchingCat = m_queueManager.remainingCats[0];
 
             m_queueManager.remainingCats.Remove(m_queueManager.remainingCats[0]);
-            MoveCattoLaunch(launchingCat);
+            MoveCatToLaunch(launchingCat);
 
             //default fire count
             int fireCount = 1;
@@ -189,7 +189,7 @@ public class GameManager : MonoBehaviour
         m_timeSinceGameComplete = 0;
     }
 
-    private void MoveCattoLaunch(GameObject Cat)
+    private void MoveCatToLaunch(GameObject Cat)
     {
         m_queueManager.CatToLaunch(Cat, launchPosn.position);
         // Cleared so the cat sits still and upright at the launch point.

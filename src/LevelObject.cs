@@ -144,7 +144,7 @@ public class LevelObject : MonoBehaviour
                 m_callback();
             }
             // Determine the break FX to use
-            PoolingManager.Instance.GetPooledObject(MaterialManager.GetMaterialManager().GetBreakinFX(m_MaterialType, frozen), transform.position);
+            PoolingManager.Instance.GetPooledObject(MaterialManager.GetMaterialManager().GetBreakingFX(m_MaterialType, frozen), transform.position);
 
             // Raise the destruction event and pass the amount of points associated with it
             Events.instance.Raise(new ObjectDestroyed(score));

@@ -275,10 +275,10 @@ public class MaterialManager : MonoBehaviour {
     /// <summary>
     /// Gets the break FX based on the type of material and whether or not it is frozen
     /// </summary>
-    /// <returns>The breakin FX.</returns>
+    /// <returns>The breaking FX.</returns>
     /// <param name="type">Type.</param>
     /// <param name="frozen">If set to <c>true</c> frozen.</param>
-    public PooledObject.ObjectType GetBreakinFX(MaterialType type, bool frozen)
+    public PooledObject.ObjectType GetBreakingFX(MaterialType type, bool frozen)
     {
         // Only two material types exist, so the box effects in the final branch are never returned
         // by this method.

@@ -29,7 +29,7 @@ public class TutorialText : MonoBehaviour {
 	SpringItem[] m_springItems;
 	
 	private bool m_hasLocked;
-	private float m_currRunTIme;
+	private float m_currRunTime;
 	private float m_MaxRunTime = 1.0f;
 	
 	void OnDestroy()
@@ -109,8 +109,8 @@ public class TutorialText : MonoBehaviour {
 	
 	bool CloseEnough()
 	{
-		m_currRunTIme -= Time.deltaTime;
-		if(m_currRunTIme <= 0.0f)
+		m_currRunTime -= Time.deltaTime;
+		if(m_currRunTime <= 0.0f)
 		{
 			return true;
 		}
@@ -161,7 +161,7 @@ public class TutorialText : MonoBehaviour {
 		
 		m_hasLocked = false;
 		// Restarts the spring window, so the Update springs run again.
-		m_currRunTIme = m_MaxRunTime; //run for the max run time after touch
+		m_currRunTime = m_MaxRunTime; //run for the max run time after touch
 	}
 
 	void Enable()

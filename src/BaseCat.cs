@@ -163,9 +163,9 @@ public class BaseCat : MonoBehaviour {
 				if(m_input.ClickDown)
 				{
 					
-		    		Vector3 distance = m_input.WorldCursorPosition;
-		    		float dtc = Vector3.Distance(distance, transform.position);
-		    		if(dtc <= waitingClickRange)
+		    		Vector3 cursor = m_input.WorldCursorPosition;
+		    		float distance = Vector3.Distance(cursor, transform.position);
+		    		if(distance <= waitingClickRange)
 		    		{
 					    // A second click on a swapping cat cancels the swap and gives back its
 					    // gravity.
@@ -225,10 +225,10 @@ public class BaseCat : MonoBehaviour {
 		    	m_catState = CatState.Contact;
 	        	transform.localScale = m_defaultScale;
 		        Events.instance.Raise(new CatMadeFirstContactEvent(gameObject, coll.relativeVelocity.magnitude));
-		        Animator childAnim = transform.GetComponent<Animator>();
+		        Animator catAnim = transform.GetComponent<Animator>();
 
-		        if(childAnim != null) {
-		        	childAnim.SetBool("bool_Damaged", true);
+		        if(catAnim != null) {
+		        	catAnim.SetBool("bool_Damaged", true);
 		        }
 		    }
 	      	else {

@@ -22,7 +22,7 @@ public class ClickerManager : MonoBehaviour {
         GameObject clicker = Instantiate(clickIndicator, e.Follow.transform.position, Quaternion.identity) as GameObject;
         // Parenting under this manager is what lets DestroyClicker find the indicator later.
         clicker.transform.parent = this.transform;
-        clicker.GetComponent<ClickIndicator>().requestedBy = e.Requestee;
+        clicker.GetComponent<ClickIndicator>().requestedBy = e.Requester;
 		clicker.GetComponent<ClickIndicator>().follow = e.Follow.transform;
 		
     }
@@ -34,7 +34,7 @@ public class ClickerManager : MonoBehaviour {
         for (int i = 0; i < this.transform.childCount; i++)
         {
             Transform clicker = this.transform.GetChild(i);
-            if (clicker.GetComponent<ClickIndicator>().requestedBy == e.Requestee)
+            if (clicker.GetComponent<ClickIndicator>().requestedBy == e.Requester)
             {
                 Destroy(clicker.gameObject);
             }

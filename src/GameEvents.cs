@@ -68,14 +68,14 @@ public class CameraShakeEvent : GameEvent
 public class ClickerRequest : GameEvent
 {
 	public GameObject Follow;
-	public GameObject Requestee;
-	public ClickerRequest(GameObject follow, GameObject requestee) { Follow = follow; Requestee = requestee; }
+	public GameObject Requester;
+	public ClickerRequest(GameObject follow, GameObject requester) { Follow = follow; Requester = requester; }
 }
 
 public class ClickerComplete : GameEvent
 {
-	public GameObject Requestee;
-	public ClickerComplete(GameObject requestee) { Requestee = requestee; }
+	public GameObject Requester;
+	public ClickerComplete(GameObject requester) { Requester = requester; }
 }
 
 public class IndicatorClickedEvent : GameEvent

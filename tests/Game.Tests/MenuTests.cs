@@ -10,7 +10,7 @@ using UnityEngine.UI;
 using Xunit;
 using Object = UnityEngine.Object;
 
-/// <summary>The loader, the main menu and what they lead to (jobs 1 to 4, 20 and 21).</summary>
+/// <summary>The loader, the main menu and what they lead to.</summary>
 public class MenuTests : GameTest
 {
     string Languages(string file) { return Path.Combine(DataPath, "languages", file); }

@@ -6,7 +6,7 @@ using UnityEngine.UI;
 using Xunit;
 using Object = UnityEngine.Object;
 
-/// <summary>What the cats hit and what ends a level (jobs 10 to 14 and 21 to 23), and the rules they rest on.</summary>
+/// <summary>What the cats hit and what ends a level, and the rules they rest on.</summary>
 public class ObjectTests : GameTest
 {
     static T Named<T>(string name) { return GameObject.Find(name).GetComponent<T>(); }

@@ -4,7 +4,7 @@ using UnityEngine.UI;
 using Xunit;
 using Object = UnityEngine.Object;
 
-/// <summary>A level played through the railgun, the cats, the cameras and the HUD (jobs 5 to 9 and 15 to 19).</summary>
+/// <summary>A level played through the railgun, the cats, the cameras and the HUD.</summary>
 public class PlayTests : GameTest
 {
     static BaseCat CatNamed(string name) { return GameObject.Find(name + "(Clone)").GetComponent<BaseCat>(); }
